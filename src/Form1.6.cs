@@ -9,22 +9,6 @@ namespace NorvaRix
     public partial class Form1 : Form
     {
         /// <summary>
-        /// One row of an event table. namberGroup selects the group file, and only 0 to 99 are
-        /// built. ER "R" gives state 3. groupSD "GD" makes the row depend on SearchGroup. A zone of
-        /// "XXX" expands to every zone that exists.
-        /// </summary>
-        private struct structConfigElverelAddress
-        {
-            public int n;
-            public string ER;
-            public string code;
-            public string name;
-            public int namberGroup;
-            public string groupSD;
-            public string zone;
-            public string EventType;
-        }
-        /// <summary>
         /// Builds one file per group 00 to 99 from Elverel8Conf and writes each to the main and the
         /// backup folder, then sets label_BuildInfo. Hgriphon becomes the first line of every file.
         /// </summary>

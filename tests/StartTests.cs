@@ -1,0 +1,79 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using static NorvaRix.Tests.Helpers;
+
+namespace NorvaRix.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void LoadFillsTablesAndCodeGridOfModel1()
+        {
+            Form1 form = Open(NewFolder());
+            DataGridView code = Control<DataGridView>(form, "dataGridView_Code");
+            Assert.True(Control<RadioButton>(form, "radioButton1").Checked);
+            Assert.Equal(11, code.Rows.Count);
+            Assert.Equal("Тревога датчика", code.Rows[3].Cells[3].Value);
+            Assert.Equal("Тревога  A", code.Rows[3].Cells[7].Value);
+            Assert.Equal("SBS", ((string[,])Get(form, "CONF_BSHA_STATE"))[14, 6]);
+            Assert.Equal("7F", ((string[,])Get(form, "CONF_DET_IDENTIFICAT"))[1904, 4]);
+            Assert.Equal("ITI", ((string[,])Get(form, "CONF_IT_IDENTIFICAT"))[3, 6]);
+            Assert.Equal("2504", ((string[,])Get(form, "CONFIGIOUT832"))[31, 3]);
+            Assert.Equal("IB", ((string[,])Get(form, "CONFIGIBKN832"))[3, 6]);
+            Assert.Equal("Шлейф", Call(form, "FindDictionaryString", "Loop", 1));
+            Assert.Equal("Loop", Call(form, "FindDictionaryString", "Loop", 0));
+            Assert.Equal("Unknown key", Call(form, "FindDictionaryString", "Unknown key", 1));
+            form.Close();
+        }
+
+        [Fact]
+        public void ModelSwitchShowsItsCodesAndResetsLabels()
+        {
+            Form1 form = Open(NewFolder());
+            Label info = Control<Label>(form, "label_ConfigurationInfo");
+            info.Visible = true;
+            info.BackColor = Color.Lime;
+            Control<RadioButton>(form, "radioButton3").Checked = true;
+            DataGridView code = Control<DataGridView>(form, "dataGridView_Code");
+            Assert.Equal(9, code.Rows.Count);
+            Assert.Equal("Ручной пуск", code.Rows[6].Cells[3].Value);
+            Assert.Equal("Пожар  F", code.Rows[6].Cells[7].Value);
+            Assert.IsType<DataGridViewComboBoxCell>(code.Rows[6].Cells[7]);
+            Assert.False(info.Visible);
+            Assert.Equal(Color.Gray, info.BackColor);
+            Control<RadioButton>(form, "radioButton7").Checked = true;
+            Assert.Equal("Вскрытие корпуса прибора 1/4", code.Rows[1].Cells[3].Value);
+            form.Close();
+        }
+
+        [Fact]
+        public void ViewButtonsToggleTheGrids()
+        {
+            Form1 form = Open(NewFolder());
+            DataGridView config = Control<DataGridView>(form, "dataGridView_Config");
+            DataGridView code = Control<DataGridView>(form, "dataGridView_Code");
+            Click(form, "toolStripButton_Debug_Click");
+            Assert.True(config.Visible);
+            Assert.False(code.Visible);
+            Click(form, "toolStripButton_Debug_Click");
+            Assert.False(config.Visible);
+            Click(form, "toolStripButton1_Click");
+            Assert.True(code.Visible);
+            Click(form, "toolStripButton1_Click");
+            Assert.False(code.Visible);
+            form.Close();
+        }
+
+        [Fact]
+        public void CloseClosesTheWindow()
+        {
+            Form1 form = Open(NewFolder());
+            Click(form, "toolStripButton_Close_Click");
+            Application.DoEvents();
+            Assert.True(form.IsDisposed);
+            Assert.DoesNotContain(form, Application.OpenForms.Cast<Form>());
+        }
+    }
+}

@@ -116,9 +116,9 @@ private void toolStripButton_Help_Click(object sender, System.EventArgs e)
 dataGridView_Code.Visible = false;
 dataGridView_Config.Visible = false;
 PictureBox_Help.Visible = true;
-string s = path + "\\_Help.JPG";
+string s = Path.Combine(path, "_Help.JPG");
 PictureBox_Help.Image = Image.FromFile(s);
-s = path + "\\";
+s = path + Path.DirectorySeparatorChar;
 // il picks the _en, _ru or _uk help document for values 0, 1 and 3.
 switch (il){
 case 0:
@@ -145,7 +145,7 @@ private void toolStripButton_Info_Click(object sender, System.EventArgs e)
 dataGridView_Code.Visible = false;
 dataGridView_Config.Visible = false;
 PictureBox_Help.Visible = true;
-string s = path + "\\_Help.JPG";
+string s = Path.Combine(path, "_Help.JPG");
 PictureBox_Help.Image = Image.FromFile(s);
 AboutProgrammForm a = new AboutProgrammForm(Dictionary);
 a._il = il;

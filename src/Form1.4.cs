@@ -118,7 +118,7 @@ dataGridView_Config.Visible = false;
 PictureBox_Help.Visible = true;
 string s = Path.Combine(path, "_Help.JPG");
 PictureBox_Help.Image = Image.FromFile(s);
-s = path + Path.DirectorySeparatorChar;
+s = path + "\\";
 // il picks the _en, _ru or _uk help document for values 0, 1 and 3.
 switch (il){
 case 0:

@@ -1,4 +1,7 @@
+using System;
 using System.Drawing;
+using System.IO;
+using System.Threading;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -63,6 +66,30 @@ namespace NorvaRix.Tests
             Assert.True(code.Visible);
             Click(form, "toolStripButton1_Click");
             Assert.False(code.Visible);
+            form.Close();
+        }
+
+        [Fact]
+        public void InfoOpensAboutWindow()
+        {
+            Form1 form = Open(NewFolder());
+            Click(form, "toolStripButton_Info_Click");
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => f is AboutProgrammForm && f.Visible);
+            Assert.NotNull(Control<PictureBox>(form, "PictureBox_Help").Image);
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close();
+        }
+        [Fact]
+        public void HelpShowsPictureAndHandsLanguageDocumentToViewer()
+        {
+            string dir = NewFolder();
+            Form1 form = Open(dir);
+            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", "rm");
+            Click(form, "toolStripButton_Help_Click");
+            for (int i = 0; i < 30 && File.Exists(Path.Combine(dir, "ConfigurationElverel_ru.pdf")); i++) Thread.Sleep(100);
+            Assert.False(File.Exists(Path.Combine(dir, "ConfigurationElverel_ru.pdf")));
+            Assert.True(File.Exists(Path.Combine(dir, "ConfigurationElverel_en.pdf")));
+            Assert.True(Control<PictureBox>(form, "PictureBox_Help").Visible);
+            Assert.False(Control<DataGridView>(form, "dataGridView_Code").Visible);
             form.Close();
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.IO.Ports;
 using System.Threading;
 using System.Linq;
 using System.Windows.Forms;
@@ -66,6 +67,45 @@ namespace NorvaRix.Tests
             Assert.True(code.Visible);
             Click(form, "toolStripButton1_Click");
             Assert.False(code.Visible);
+            form.Close();
+        }
+
+        [Fact]
+        public void ObjectNumberNeedsFourCharactersAndListsSetThePort()
+        {
+            Form1 form = Open(NewFolder());
+            TextBox number = Control<TextBox>(form, "textBox_NumberObject");
+            number.Text = "123";
+            Assert.Equal("0001", Get(form, "ObjectNumber"));
+            number.Text = "1234";
+            Assert.Equal("1234", Get(form, "ObjectNumber"));
+            Control<ComboBox>(form, "comboBox_BaundRate").SelectedIndex = 7;
+            Assert.Equal(115200, ((SerialPort)Get(form, "serialPort1")).BaudRate);
+            Control<ComboBox>(form, "deviceAddresscomboBox").SelectedIndex = 4;
+            Assert.Equal(4, Get(form, "indexElverel"));
+            form.Close();
+        }
+
+        [Fact]
+        public void BackupFolderChosenInDialogGetsTheCopies()
+        {
+            string dir = NewFolder();
+            string backup = NewFolder();
+            Form1 form = Open(dir);
+            FolderBrowserDialog dialog = Control<FolderBrowserDialog>(form, "folderBrowserDialog1");
+            dialog.SelectedPath = backup;
+            System.Windows.Forms.Timer ok = new System.Windows.Forms.Timer { Interval = 300 };
+            ok.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                    foreach (Button b in f.Controls.OfType<Button>()) if (b.Text == "OK") { ok.Stop(); b.PerformClick(); }
+            };
+            ok.Start();
+            Click(form, "toolStripButton_FolderBackup_Click");
+            Assert.Equal(backup, Control<TextBox>(form, "textBox_Destination").Text);
+            Set(form, "arrayConfig", new[] { "01|01|001|Датчик" });
+            Call(form, "BuildFileConfigurationsCV1500", "Заголовок");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "ConfPCN", "0001", "000100.elverel")), File.ReadAllBytes(Path.Combine(backup, "0001", "000100.elverel")));
             form.Close();
         }
 

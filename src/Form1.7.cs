@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Drawing;
 using System.IO;
 using System.IO.Ports;
 using System.Text;

@@ -1545,7 +1545,7 @@ namespace NorvaRix
             // запишем массив MyArray во временный файл
             for (int i = 0; i < MyArray.Length; i++)
             {
-                sw.WriteLine(MyArray[i], Encoding.UTF8);
+                sw.WriteLine(MyArray[i]);
             }
             // The lines go to the temporary file as UTF-8, are read back and are written to fn in
             // windows-1251. Characters outside that code page are replaced by '?'.

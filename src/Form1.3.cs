@@ -52,8 +52,9 @@ namespace NorvaRix {
 					if (txt_buf != null)
 					{
 						string[] buf = txt_buf.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+						if (buf.Length == 0) continue;
 						string test = buf[0].Trim();
-						string itmp1 = test.Substring(0, 1);
+						string itmp1 = test.Length > 0 ? test.Substring(0, 1) : "";
 						// Because empty entries were dropped, a row with a blank field has fewer
 						// than seven parts and is skipped, just like rows whose first field starts
 						// with '#'.
@@ -67,8 +68,7 @@ namespace NorvaRix {
 						}
 						// txt_buf is replaced by the lower-cased first field so the loop test
 						// matches "#END CONFIGURATION" in any case and with surrounding spaces.
-						// Every line before that marker must have a non-blank first field, or
-						// buf[0] or Substring(0, 1) throws.
+						// Blank and separator-only lines are skipped.
 						txt_buf = buf[0].Trim().ToLower();
 					}
 				}
@@ -265,8 +265,9 @@ namespace NorvaRix {
 					if (txt_buf != null)
 					{
 						string[] buf = txt_buf.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+						if (buf.Length == 0) continue;
 						string test = buf[0].Trim();
-						string itmp1 = test.Substring(0, 1);
+						string itmp1 = test.Length > 0 ? test.Substring(0, 1) : "";
 						if ((buf.Length == 7) && (itmp1 != "#"))
 						{
 							i = i + 1;

@@ -324,8 +324,9 @@ if (sLine != null)
 // RemoveEmptyEntries drops empty fields, so "1||2|3|4" yields four fields and is accepted as a
 // four-field line.
 string[] stroka = sLine.Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
+if (stroka.Length==0) continue;
 string tmp=stroka[0].Trim();
-string st=tmp.Substring(0,1);
+string st=tmp.Length>0 ? tmp.Substring(0,1) : "";
 if ((stroka.Length==4)&&(st!="#"))
 {
 arrayFileTxt.Add(stroka[0]+"|"+stroka[1]+"|"+stroka[2]+"|"+stroka[3]);
@@ -541,8 +542,9 @@ sLine = objReader.ReadLine();
 if (sLine != null)
 {
 string[] stroka = sLine.Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
+if (stroka.Length==0) continue;
 string tmp=stroka[0].Trim();
-string st=tmp.Substring(0,1);
+string st=tmp.Length>0 ? tmp.Substring(0,1) : "";
 if ((stroka.Length==7)&&(st!="#"))
 {
 NN++;
@@ -672,8 +674,9 @@ sLine = objReader.ReadLine();
 if (sLine != null)
 {
 string[] stroka = sLine.Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
+if (stroka.Length==0) continue;
 string tmp=stroka[0].Trim();
-string st=tmp.Substring(0,1);
+string st=tmp.Length>0 ? tmp.Substring(0,1) : "";
 if ((stroka.Length==7)&&(st!="#"))
 {
 NN++;

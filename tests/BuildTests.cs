@@ -34,7 +34,7 @@ namespace NorvaRix.Tests
         public void Model6ReadLoadsIdentificationFile()
         {
             string dir = NewFolder();
-            Write(dir, "IdentificatElverel8.txt", "#Зона|Шлейф|Номер|Тип", "1|4|12|Датчик объёма", "2|x|3|Геркон", "#end configuration", "9|9|9|после конца");
+            Write(dir, "IdentificatElverel8.txt", "#Зона|Шлейф|Номер|Тип", "", "1|4|12|Датчик {объёма}", "  ", "|||", "2|x|3|Геркон", "#end configuration", "9|9|9|после конца");
             Form1 form = Open(dir);
             Control<RadioButton>(form, "radioButton6").Checked = true;
             Control<TextBox>(form, "textBox_NumberObject").Text = "7001";
@@ -43,7 +43,7 @@ namespace NorvaRix.Tests
             Assert.Equal(2, grid.Rows.Count);
             Assert.Equal("012", grid.Rows[0].Cells[3].Value);
             Assert.Equal(Color.Lime, Control<Label>(form, "label_ConfigurationInfo").BackColor);
-            Assert.Equal(new[] { "01|04|012|Датчик объёма", "02|00|003|Геркон" }, ReadCp1251(Path.Combine(dir, "ConfDevice", "7001.txt")));
+            Assert.Equal(new[] { "01|04|012|Датчик {объёма}", "02|00|003|Геркон" }, ReadCp1251(Path.Combine(dir, "ConfDevice", "7001.txt")));
             form.Close();
         }
 

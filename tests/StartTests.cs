@@ -33,6 +33,29 @@ namespace NorvaRix.Tests
         }
 
         [Fact]
+        public void BlankLinesInCodeTablesAreSkipped()
+        {
+            string dir = NewFolder();
+            string[] tables = { "CodeCV1500.txt", "CodeElverelAddress.txt", "CodeElverel832.txt", "CodeElverel8.txt", "CodeElverel4.txt", "CodeElverel2.txt" };
+            int[] rows = new int[tables.Length];
+            for (int i = 0; i < tables.Length; i++)
+            {
+                string[] lines = ReadCp1251(Path.Combine(dir, tables[i]));
+                rows[i] = lines.Count(l => !l.StartsWith("#"));
+                File.WriteAllLines(Path.Combine(dir, tables[i]), new[] { lines[0], "", "   ", "||" }.Concat(lines.Skip(1)), System.Text.Encoding.GetEncoding(1251));
+            }
+            Form1 form = Open(dir);
+            DataGridView code = Control<DataGridView>(form, "dataGridView_Code");
+            string[] models = { "radioButton1", "radioButton2", "radioButton3", "radioButton6", "radioButton7", "radioButton8" };
+            for (int i = 0; i < models.Length; i++)
+            {
+                Control<RadioButton>(form, models[i]).Checked = true;
+                Assert.Equal(rows[i], code.Rows.Count);
+            }
+            form.Close();
+        }
+
+        [Fact]
         public void ModelSwitchShowsItsCodesAndResetsLabels()
         {
             Form1 form = Open(NewFolder());

@@ -197,10 +197,8 @@ namespace NorvaRix {
 				// A group with no records gets no file, so only groups that produce output appear
 				// in the folders.
 				if (i > 0) {
-					// Both output folders are set up only while handling group 00. If group 00
-					// yields no record, pathCFSPO stays empty, no group file is written at all and
-					// the status turns red, even if other groups had records.
-					if (g == 0) {
+					// Both output folders are set up once, at the first group that yields a record.
+					if (pathCFSPO == "") {
 						pathCFSPO = pathConfPCN + "\\" + ObjectNumber;
 						if (Directory.Exists(pathCFSPO) == false) {
 							try {
@@ -221,8 +219,8 @@ namespace NorvaRix {
 							}
 						} else
 							DeleteFiles(pathBack);
-						// nrecord only ever counts group 00 records, so the green or red status
-						// reflects group 00 alone.
+						// nrecord counts that first group's records, so the status is green when
+						// any group file is written.
 						nrecord = nrecord + i;
 					}
 					if (pathCFSPO != "") {
@@ -380,7 +378,7 @@ namespace NorvaRix {
 					}
 				}
 				if (i > 0) {
-					if (g == 0) {
+					if (pathCFSPO == "") {
 						pathCFSPO = pathConfPCN + "\\" + ObjectNumber;
 						if (Directory.Exists(pathCFSPO) == false) {
 							try {

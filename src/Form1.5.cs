@@ -901,11 +901,10 @@ namespace NorvaRix
 
                 if (kol > 0)
                 {
-                    // Group 00 must yield at least one line. Only then are the folders created or
-                    // cleared and tmpfolder_pcn set; otherwise it stays empty and no file is
-                    // written for any group. danniye also counts only group 00 lines, so group 00
-                    // alone decides the result label.
-                    if (z == 0)
+                    // The folders are created or cleared and tmpfolder_pcn set once, at the first
+                    // group that yields a line. danniye counts that group's lines, so the result
+                    // label is green when any group file is written.
+                    if (tmpfolder_pcn == "")
                     {
                         tmpfolder_pcn = pathConfPCN + "\\" + ObjectNumber;
                         if (System.IO.Directory.Exists(tmpfolder_pcn) == false)

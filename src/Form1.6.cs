@@ -127,10 +127,8 @@ namespace NorvaRix
                 }
                 if (tmpStr > 0)
                 {
-                    // Folders are prepared only while building group 00, and only if that group
-                    // produced an event line. If group 00 yields nothing, pathFull stays empty and
-                    // every later group is skipped too.
-                    if (i == 0)
+                    // Folders are prepared once, at the first group that produced an event line.
+                    if (pathFull == "")
                     {
                         pathFull = pathConfPCN + "\\" + ObjectNumber;
                         if (!Directory.Exists(pathFull))
@@ -148,7 +146,7 @@ namespace NorvaRix
                         }
                         else
                         {
-                            // An existing folder is passed to DeleteFiles only once, at group 00,
+                            // An existing folder is passed to DeleteFiles only once, at that group,
                             // before any WriteTextFile call of this run.
                             DeleteFiles(pathFull);
                         }
@@ -168,12 +166,12 @@ namespace NorvaRix
                         {
                             DeleteFiles(pathFullBack);
                         }
-                        // Only group 00's lines are counted, so the result label reflects group 00
-                        // alone.
+                        // Only that first group's lines are counted, so the result label is green
+                        // when any group file is written.
                         objectCount += tmpStr;
                     }
-                    // pathFull is non-empty only after group 00 set it, so this check also governs
-                    // groups 01 to 99 in the same run.
+                    // pathFull is non-empty once the first written group set it, so this check
+                    // also governs the later groups in the same run.
                     if (pathFull != "")
                     {
                         // One array is built and written to both folders, so the main and backup
@@ -191,8 +189,8 @@ namespace NorvaRix
                     }
                 }
             }
-            // Green when group 00 produced at least one event line, red otherwise. Later groups
-            // and a failed folder creation do not change the colour.
+            // Green when any group produced an event line, red otherwise. A failed folder
+            // creation does not change the colour.
             if (objectCount > 0)
             {
                 label_BuildInfo.BackColor = Color.Lime;
@@ -302,9 +300,9 @@ namespace NorvaRix
                 }
                 if (tmpStr > 0)
                 {
-                    // As in the other builders, folders are set up only from group 00. If that
-                    // group is empty, no file is written at all.
-                    if (i == 0)
+                    // As in the other builders, folders are set up once, at the first group with
+                    // event lines.
+                    if (pathFull == "")
                     {
                         pathFull = pathConfPCN + "\\" + ObjectNumber;
                         if (!Directory.Exists(pathFull))
@@ -353,7 +351,7 @@ namespace NorvaRix
                     }
                 }
             }
-            // Green or red depends only on group 00's event lines.
+            // Green when any group produced event lines.
             if (objectCount > 0)
             {
                 label_BuildInfo.BackColor = Color.Lime;
@@ -463,9 +461,9 @@ namespace NorvaRix
                 }
                 if (tmpStr > 0)
                 {
-                    // As in the other builders, folders are set up only from group 00. If that
-                    // group is empty, no file is written at all.
-                    if (i == 0)
+                    // As in the other builders, folders are set up once, at the first group with
+                    // event lines.
+                    if (pathFull == "")
                     {
                         pathFull = pathConfPCN + "\\" + ObjectNumber;
                         if (!Directory.Exists(pathFull))
@@ -514,7 +512,7 @@ namespace NorvaRix
                     }
                 }
             }
-            // Green or red depends only on group 00's event lines.
+            // Green when any group produced event lines.
             if (objectCount > 0)
             {
                 label_BuildInfo.BackColor = Color.Lime;

@@ -97,16 +97,23 @@ namespace NorvaRix.Tests
         }
 
         [Fact]
-        public void NoGroup00RecordWritesNothing()
+        public void BuildersWriteGroupsWithoutGroup00Records()
         {
             string dir = NewFolder();
-            Write(dir, "CodeElverel4.txt", "#ER|Код|Название|Группа|GD/SD|Зона|Тип", "E|130|Тревога шлейфа|01|SD|XXX|A", "E|131|Тревога|x|SD|001|A", "#end configuration");
+            string[] tables = { "CodeCV1500.txt", "CodeElverelAddress.txt", "CodeElverel832.txt", "CodeElverel8.txt", "CodeElverel4.txt", "CodeElverel2.txt" };
+            foreach (string table in tables)
+                Write(dir, table, "#ER|Код|Название|Группа|GD/SD|Зона|Тип", "E|130|Тревога шлейфа|01|SD|001|A", "E|131|Тревога|x|SD|001|A", "#end configuration");
             Form1 form = Open(dir);
-            Control<TextBox>(form, "textBox_NumberObject").Text = "7005";
             Set(form, "arrayConfig", new[] { "01|01|001|Датчик" });
-            Call(form, "BuildFileConfigurationsElverel4", "Заголовок");
-            Assert.False(Directory.Exists(Path.Combine(dir, "ConfPCN", "7005")));
-            Assert.Equal(Color.Red, Control<Label>(form, "label_BuildInfo").BackColor);
+            string[] builders = { "CV1500", "ElverelAddress", "Elverel832", "Elverel8", "Elverel4", "Elverel2" };
+            for (int i = 0; i < builders.Length; i++)
+            {
+                string obj = "710" + i;
+                Control<TextBox>(form, "textBox_NumberObject").Text = obj;
+                Call(form, "BuildFileConfigurations" + builders[i], "Заголовок");
+                Assert.Equal(new[] { "#C:130Q:1I:001T:AM:Тревога шлейфа \\n" }, Built(dir, obj, "01")[0]);
+                Assert.Equal(Color.Lime, Control<Label>(form, "label_BuildInfo").BackColor);
+            }
             form.Close();
         }
     }

@@ -35,6 +35,7 @@ namespace NorvaRix
             if (resultInit == false)
             {
                 MessageBox.Show(FindDictionaryString("Port", il) + " " + serialPort1.PortName + " " + FindDictionaryString("Is not accessible!!!", il), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
             }
 
             int t = 0;

@@ -125,6 +125,7 @@ namespace NorvaRix
             {
                 System.Windows.Forms.MessageBox.Show(FindDictionaryString(s3, il) + " " +
                     serialPort1.PortName + " " + FindDictionaryString(s4, il), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
             }
             // выясним количество опрашиваемых шлейфов , или нет
             int nb = 0; //сумма шлейфов

@@ -716,12 +716,13 @@ namespace NorvaRix
 
 
         /// <summary>
-        /// Resends Command and reads into a fresh '|' buffer. Exceptions from reading are
-        /// swallowed, and the buffer is returned as far as it was filled.
+        /// Resends Command and reads one reply into a fresh '|' buffer. Exceptions from reading
+        /// are swallowed, and the buffer is returned as far as it was filled. ErrorReadCOM stays
+        /// true unless the first chunk of the reply is longer than 14 characters.
         /// </summary>
         char[] ReadComRepeat(byte[] Command, int k)
         {
-            ErrorReadCOM = false;
+            ErrorReadCOM = true;
             try
             {
                 if (serialPort1.IsOpen)
@@ -753,6 +754,7 @@ namespace NorvaRix
                         if (Byte_Val == 5) { break; }
 
                     }
+                    break;
                 }
             }
             catch (Exception ex)

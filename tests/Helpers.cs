@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -61,6 +62,19 @@ namespace NorvaRix.Tests
         public static T Control<T>(Form1 form, string name)
         {
             return (T)Get(form, name);
+        }
+
+        // Presses the button with this text in every dialog that opens until the timer is stopped.
+        public static System.Windows.Forms.Timer Answer(string button)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                    foreach (Button b in f.Controls.OfType<Button>()) if (b.Text == button) b.PerformClick();
+            };
+            timer.Start();
+            return timer;
         }
 
         public static string[] ReadCp1251(string file)

@@ -91,6 +91,43 @@ namespace NorvaRix.Tests
         }
 
         [Fact]
+        public void RepeatedRequestReportsSilenceAndEndsAtTheReply()
+        {
+            Form1 form = OpenOnPanel(NewFolder(), 1);
+            Assert.True((bool)Call(form, "OpenSerialPort"));
+            Call(form, "ReadComRepeat", Call(form, "FormationCommandRead", 2, "1001", "00", "12", 20), 0);
+            Assert.True((bool)Get(form, "ErrorReadCOM"));
+            Stopwatch watch = Stopwatch.StartNew();
+            string reply = new string((char[])Call(form, "ReadComRepeat", Call(form, "FormationCommandRead", 1, "1001", "00", "12", 20), 0));
+            watch.Stop();
+            Assert.False((bool)Get(form, "ErrorReadCOM"));
+            Assert.StartsWith("\u0001010110010012000001", reply);
+            Assert.True(watch.ElapsedMilliseconds < 250, watch.ElapsedMilliseconds + " ms");
+            form.Close();
+        }
+
+        [Fact]
+        public void PortThatDoesNotOpenStopsTheReadAndKeepsTheGrid()
+        {
+            string dir = NewFolder();
+            Form1 form = OpenOnPanel(dir, 1);
+            Control<RadioButton>(form, "radioButton6").Checked = true;
+            Click(form, "toolStripButton_Read_Click");
+            string[] config = (string[])Get(form, "arrayConfig");
+            ((System.IO.Ports.SerialPort)Get(form, "serialPort1")).PortName = "/dev/ttyUSB56";
+            System.Windows.Forms.Timer ok = Answer("OK");
+            foreach (string model in new[] { "radioButton2", "radioButton3" })
+            {
+                Control<RadioButton>(form, model).Checked = true;
+                Click(form, "toolStripButton_Read_Click");
+                Assert.Same(config, Get(form, "arrayConfig"));
+                Assert.Equal(config.Length, Control<DataGridView>(form, "dataGridView_Config").Rows.Count);
+            }
+            ok.Stop();
+            form.Close();
+        }
+
+        [Fact]
         public void WrongAddressGivesRedLabelAndNoFile()
         {
             string dir = NewFolder();

@@ -117,14 +117,9 @@ namespace NorvaRix.Tests
             Form1 form = Open(dir);
             FolderBrowserDialog dialog = Control<FolderBrowserDialog>(form, "folderBrowserDialog1");
             dialog.SelectedPath = backup;
-            System.Windows.Forms.Timer ok = new System.Windows.Forms.Timer { Interval = 300 };
-            ok.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-                    foreach (Button b in f.Controls.OfType<Button>()) if (b.Text == "OK") { ok.Stop(); b.PerformClick(); }
-            };
-            ok.Start();
+            System.Windows.Forms.Timer ok = Answer("OK");
             Click(form, "toolStripButton_FolderBackup_Click");
+            ok.Stop();
             Assert.Equal(backup, Control<TextBox>(form, "textBox_Destination").Text);
             Set(form, "arrayConfig", new[] { "01|01|001|Датчик" });
             Call(form, "BuildFileConfigurationsCV1500", "Заголовок");

@@ -304,7 +304,7 @@ objReader.Close();
 else
 {
 string mes = "Mistake of reading of a file of a configuration";
-FindDictionaryString(mes,il);
+MessageBox.Show(FindDictionaryString(mes,il));
 }
 }
 private void ReadFile(string fn)

@@ -828,7 +828,7 @@ namespace NorvaRix
                     }
                     break;
                 case "Q":
-                    if (dlii >= 19)
+                    if (dlii >= 20)
                     {
                         str1 = str.Substring(16, 4);
                     }

@@ -754,7 +754,7 @@ namespace NorvaRix
                         if (Byte_Val == 5) { break; }
 
                     }
-                    break;
+                    if (Byte_Val == 5) { break; }
                 }
             }
             catch (Exception ex)

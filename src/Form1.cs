@@ -454,14 +454,14 @@ namespace NorvaRix
             // dlina is parsed as decimal, and ~n + 1 is the two's-complement negation, so the
             // field sent is the low byte of minus dlina. Example: "4" gives -4, which is
             // "FFFFFFFC" in hex, and "FC" is kept. "0" gives "00".
-            int iii = Convert.ToInt32(dlina);
-            int jjj = ~iii + 1;
+            int len = Convert.ToInt32(dlina);
+            int negLen = ~len + 1;
 
-            string ll = (jjj).ToString("X");
-            string SnDevice = "FF";
-            if (ll.Length == 1) { SnDevice = "0" + ll; }
-            if (ll.Length == 2) { SnDevice = ll; }
-            if (ll.Length > 2) { SnDevice = ll.Substring((ll.Length) - 2, 2); }
+            string negLenHex = (negLen).ToString("X");
+            string LenByte = "FF";
+            if (negLenHex.Length == 1) { LenByte = "0" + negLenHex; }
+            if (negLenHex.Length == 2) { LenByte = negLenHex; }
+            if (negLenHex.Length > 2) { LenByte = negLenHex.Substring((negLenHex.Length) - 2, 2); }
 
             string AdrDev = "";
 
@@ -475,7 +475,7 @@ namespace NorvaRix
 
             if (SubIndex.Length < 2) { SubIndex = "0" + SubIndex; }
 
-            string str = Obj + AdrDev + Index + SubIndex + SnDevice;
+            string str = Obj + AdrDev + Index + SubIndex + LenByte;
 
 
 
@@ -483,24 +483,24 @@ namespace NorvaRix
             // low byte is appended as two hex digits. Example: 01+07+20+00+01+FC = 0x125, so "25"
             // is appended. str must have even length and only hex digits, otherwise Substring or
             // Convert throws out of this method.
-            int misum = 0;
-            int jj = 0;
+            int sum = 0;
+            int pos = 0;
 
-            int ix = 0;
-            string mmstrr = "00";
-            while (jj < str.Length)
+            int value = 0;
+            string checksum = "00";
+            while (pos < str.Length)
             {
-                string fgh = str.Substring(jj, 2);
-                jj = jj + 2;
-                ix = Convert.ToInt32(fgh, 16);
-                misum = misum + ix;
+                string pair = str.Substring(pos, 2);
+                pos = pos + 2;
+                value = Convert.ToInt32(pair, 16);
+                sum = sum + value;
             }
 
-            string maxn_str = misum.ToString("X");
-            if (maxn_str.Length == 1) { mmstrr = "0" + maxn_str; }
-            if (maxn_str.Length == 2) { mmstrr = maxn_str; }
-            if (maxn_str.Length > 2) { mmstrr = maxn_str.Substring((maxn_str.Length) - 2, 2); }
-            str = str + mmstrr;
+            string sumHex = sum.ToString("X");
+            if (sumHex.Length == 1) { checksum = "0" + sumHex; }
+            if (sumHex.Length == 2) { checksum = sumHex; }
+            if (sumHex.Length > 2) { checksum = sumHex.Substring((sumHex.Length) - 2, 2); }
+            str = str + checksum;
 
 
             System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
@@ -541,8 +541,8 @@ namespace NorvaRix
             // shorter array throws to the caller. For a FormationCommandRead832 frame with a
             // four-digit Index, these 14 characters are the whole text after the start byte,
             // checksum included.
-            string Adres = Encoding.ASCII.GetString(Command, 1, 14);
-            string Obj = "";
+            string RequestHeader = Encoding.ASCII.GetString(Command, 1, 14);
+            string ReplyHeader = "";
 
             try
             {
@@ -600,15 +600,15 @@ namespace NorvaRix
 
                     str_split = str.Split(new Char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
-                    bool FL = true;
+                    bool resend = true;
                     if (str_split.Length > 0)
                     {
                         if (str_split[0].Length > 14)
                         {
-                            FL = false;
+                            resend = false;
                         }
                     }
-                    if (FL)
+                    if (resend)
                     {
                         for (int k = 0; k < 3; k++)
                         {
@@ -627,15 +627,15 @@ namespace NorvaRix
 
                     // str is always 128 characters long, so the fixed slices below stay inside it.
                     // Positions that were never received read as '|', which makes the header
-                    // compare fail. With no chunk at all, dlii stays -1 and Obj stays "", which
-                    // never equals the 14-character Adres.
+                    // compare fail. With no chunk at all, dlii stays -1 and ReplyHeader stays "",
+                    // which never equals the 14-character RequestHeader.
                     string str = new string(valsl);
                     string[] str_split;
                     str_split = str.Split(new Char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                     int dlii = -1;
                     if (str_split.Length > 0)
                     {
-                        Obj = str.Substring(1, 14);
+                        ReplyHeader = str.Substring(1, 14);
 
                         // dlii counts the first chunk without its leading start character.
                         // Example: a chunk of 60 characters gives dlii = 59.
@@ -646,13 +646,13 @@ namespace NorvaRix
 
                     // The reply must repeat, at positions 1 to 14, the same 14 characters that
                     // follow the start byte in the request.
-                    if (Adres == Obj)
+                    if (RequestHeader == ReplyHeader)
                     {
                         // The body starts after the leading character. In FormationStringTypeData
                         // the echoed header therefore takes positions 0 to 13, and typed data
                         // start at 16.
-                        string str1_1 = str.Substring(1, dlii);
-                        str1 = FormationStringTypeData(TypeData, str1_1, dlii);
+                        string body = str.Substring(1, dlii);
+                        str1 = FormationStringTypeData(TypeData, body, dlii);
                     }
                     else
                     {

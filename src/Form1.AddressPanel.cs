@@ -39,11 +39,11 @@ namespace NorvaRix
             }
 
             int t = 0;
-            int c = 0;
+            int maxProgress = 0;
 
             // The progress maximum is the number of rows whose column 0 is not empty, over all
             // seven tables, plus one. Example: tables with 15, 15, 15, 0, 0, 4 and 4 filled rows
-            // give c = 54.
+            // give maxProgress = 54.
             for (int d = 0; d < CONF_BSHA_STATE.GetLength(0); d++)
             {
                 if (CONF_BSHA_STATE[d, 0] != "")
@@ -102,16 +102,16 @@ namespace NorvaRix
 
             t = t + 1;
 
-            // c stays fixed from here on. The later increments of t do not change the bar's
-            // maximum.
-            c = c + t;
+            // maxProgress stays fixed from here on. The later increments of t do not change the
+            // bar's maximum.
+            maxProgress = maxProgress + t;
 
             DownloadProgectsForm frmp = new DownloadProgectsForm(Dictionary);
 
             frmp._il = il;
 
             frmp.Show();
-            frmp.ProgressMax = c;
+            frmp.ProgressMax = maxProgress;
             frmp.ProgressValue = 0;
             
             int LENBUF = 20;
@@ -127,26 +127,26 @@ namespace NorvaRix
             // 0 reads address 1.
             int index = indexElverel+1;
 
-            string DecdeceData = "";
+            string ReplyData = "";
 
             int ij = 0;
             int nrep = 0;
 
             while (ij < CONF_BSHA_STATE.GetLength(0) && EnReadFromDevice)
             {
-                DecdeceData = "xx";
+                ReplyData = "xx";
 
                 byte[] ibuf = FormationCommandRead(index, CONF_BSHA_STATE[ij, 3], CONF_BSHA_STATE[ij, 4], CONF_BSHA_STATE[ij, 5], LENBUF);
 
                 // An empty result counts as a failed attempt and the same row is asked again. nrep
                 // counts the attempts.
-                DecdeceData = ReadFlow(ibuf, CONF_BSHA_STATE[ij, 6]);
+                ReplyData = ReadFlow(ibuf, CONF_BSHA_STATE[ij, 6]);
 
                 // The read runs on the UI thread, so this is what keeps the window and the
                 // progress form updating between requests.
                 Application.DoEvents(); // Обновляем состояние формы
 
-                if (DecdeceData != "")
+                if (ReplyData != "")
                 {
                     count = count + 1;
 
@@ -173,7 +173,7 @@ namespace NorvaRix
                             case "SBS":
                                 // Only rows tagged "SBS" store anything. Other tags still count as
                                 // read and advance.
-                                BSHA_STATE[group - 1] = DecdeceData;
+                                BSHA_STATE[group - 1] = ReplyData;
                                 break;
                             default:
                                 break;
@@ -184,14 +184,14 @@ namespace NorvaRix
 
                         try
                         {
-                            // The loops step over every row, including rows not counted in c, so
-                            // stp can pass the maximum. If setting it throws, the bar is set to c
-                            // instead.
+                            // The loops step over every row, including rows not counted in
+                            // maxProgress, so stp can pass the maximum. If setting it throws, the bar
+                            // is set to maxProgress instead.
                             frmp.ProgressValue = stp;
                         }
                         catch
                         {
-                            frmp.ProgressValue = c;
+                            frmp.ProgressValue = maxProgress;
                         }
                         stp = stp + 1;
                         t = t + 1;
@@ -220,7 +220,7 @@ namespace NorvaRix
                 }
             }
 
-            DecdeceData = "";
+            ReplyData = "";
             ij = 0;
             nrep = 0;
             // From here on, three failed attempts skip only the current row. EnReadFromDevice
@@ -231,7 +231,7 @@ namespace NorvaRix
 
             while (ij < CONF_DET_STATE_PRESENT.GetLength(0) && EnReadFromDevice)
             {
-                DecdeceData = "xx";
+                ReplyData = "xx";
 
                 int group = 0;
                 try
@@ -252,11 +252,11 @@ namespace NorvaRix
                 {
                     byte[] ibuf = FormationCommandRead(index, CONF_DET_STATE_PRESENT[ij, 3], CONF_DET_STATE_PRESENT[ij, 4], CONF_DET_STATE_PRESENT[ij, 5], LENBUF);
 
-                    DecdeceData = ReadFlow(ibuf, CONF_DET_STATE_PRESENT[ij, 6]);
+                    ReplyData = ReadFlow(ibuf, CONF_DET_STATE_PRESENT[ij, 6]);
 
                     Application.DoEvents(); // Обновляем состояние формы
 
-                    if (DecdeceData != "")
+                    if (ReplyData != "")
                     {
                         count = count + 1;
 
@@ -267,7 +267,7 @@ namespace NorvaRix
                             {
                                 case "SPD":
                                     {
-                                        DET_STATE_PRESENT[group - 1] = DecdeceData;
+                                        DET_STATE_PRESENT[group - 1] = ReplyData;
                                         // Декодруем маски наличия датчиков
                                         for (int z = 0; z < 127; z++)
                                         {
@@ -277,16 +277,16 @@ namespace NorvaRix
                                             // mask 0x02; n = 127 is digit 31, mask 0x01, so the
                                             // reply must be at least 32 digits long. Number 0
                                             // would be bit 0x08 of digit 0 and is never read.
-                                            int tmp1 = z + 1;
-                                            int tmp2 = Convert.ToInt16(tmp1 / 4);
-                                            string tmp3 = DecdeceData.Substring(tmp2, 1);
-                                            int tmp4 = tmp1 - (tmp2 * 4);
-                                            Byte tmp5 = 0x00;
+                                            int number = z + 1;
+                                            int digit = Convert.ToInt16(number / 4);
+                                            string digitText = ReplyData.Substring(digit, 1);
+                                            int bit = number - (digit * 4);
+                                            Byte digitValue = 0x00;
                                             try
                                             {
-                                                // A digit that is not hex leaves tmp5 at 0, so its
-                                                // four numbers read as absent.
-                                                tmp5 = Convert.ToByte(tmp3, 16);
+                                                // A digit that is not hex leaves digitValue at 0, so
+                                                // its four numbers read as absent.
+                                                digitValue = Convert.ToByte(digitText, 16);
                                             }
                                             catch
                                             {
@@ -294,13 +294,13 @@ namespace NorvaRix
                                             }
 
                                             bool res = false;
-                                            int tmp6 = 0;
-                                            switch (tmp4)
+                                            int masked = 0;
+                                            switch (bit)
                                             {
                                                 case 0:
                                                     {
-                                                        tmp6 = (tmp5 & 0x08);
-                                                        if(tmp6 == 0x08)
+                                                        masked = (digitValue & 0x08);
+                                                        if(masked == 0x08)
                                                         {
                                                             res = true;
                                                         }
@@ -308,8 +308,8 @@ namespace NorvaRix
                                                     }
                                                 case 1:
                                                     {
-                                                        tmp6 = (tmp5 & 0x04);
-                                                        if (tmp6 == 0x04)
+                                                        masked = (digitValue & 0x04);
+                                                        if (masked == 0x04)
                                                         {
                                                             res = true;
                                                         }
@@ -317,8 +317,8 @@ namespace NorvaRix
                                                     }
                                                 case 2:
                                                     {
-                                                        tmp6 = (tmp5 & 0x02);
-                                                        if (tmp6 == 0x02)
+                                                        masked = (digitValue & 0x02);
+                                                        if (masked == 0x02)
                                                         {
                                                             res = true;
                                                         }
@@ -326,8 +326,8 @@ namespace NorvaRix
                                                     }
                                                 case 3:
                                                     {
-                                                        tmp6 = (tmp5 & 0x01);
-                                                        if (tmp6 == 0x01)
+                                                        masked = (digitValue & 0x01);
+                                                        if (masked == 0x01)
                                                         {
                                                             res = true;
                                                         }
@@ -342,11 +342,11 @@ namespace NorvaRix
                                             // zone 2, number 6 goes to slot 127 + 5 = 132 as
                                             // "006". Slots of absent numbers keep their previous
                                             // value.
-                                            int tmpz = (group - 1) * 127 + z;
+                                            int slot = (group - 1) * 127 + z;
 
                                             if (res)
                                             {
-                                                APIPRESENT[tmpz] = tmp1.ToString("D3");
+                                                APIPRESENT[slot] = number.ToString("D3");
                                             }
                                         }
                                         break;
@@ -362,7 +362,7 @@ namespace NorvaRix
                             }
                             catch
                             {
-                                frmp.ProgressValue = c;
+                                frmp.ProgressValue = maxProgress;
                             }
                             stp = stp + 1;
                             t = t + 1;
@@ -397,13 +397,13 @@ namespace NorvaRix
 
             //Считываем информацию о групах ВВ
 
-            DecdeceData = "";
+            ReplyData = "";
             ij = 0;
             nrep = 0;
 
             while (ij < CONF_BVV_STATE_PRESENT.GetLength(0) && EnReadFromDevice)
             {
-                DecdeceData = "xx";
+                ReplyData = "xx";
 
                 int group = 0;
                 try
@@ -421,11 +421,11 @@ namespace NorvaRix
                 {
                     byte[] ibuf = FormationCommandRead(index, CONF_BVV_STATE_PRESENT[ij, 3], CONF_BVV_STATE_PRESENT[ij, 4], CONF_BVV_STATE_PRESENT[ij, 5], LENBUF);
 
-                    DecdeceData = ReadFlow(ibuf, CONF_BVV_STATE_PRESENT[ij, 6]);
+                    ReplyData = ReadFlow(ibuf, CONF_BVV_STATE_PRESENT[ij, 6]);
 
                     Application.DoEvents(); // Обновляем состояние формы
 
-                    if (DecdeceData != "")
+                    if (ReplyData != "")
                     {
                         count = count + 1;
 
@@ -436,21 +436,21 @@ namespace NorvaRix
                             {
                                 case "SPB":
                                     {
-                                        BVV_STATE_PRESENT[group - 1] = DecdeceData;
+                                        BVV_STATE_PRESENT[group - 1] = ReplyData;
                                         // Декодруем маски наличия датчиков
                                         for (int z = 0; z < 40; z++)
                                         {
                                             // Same bit layout as the detector mask, for numbers 1
                                             // to 40. The highest, 40, is bit 0x08 of digit 10, so
                                             // the reply needs at least 11 digits.
-                                            int tmp1 = z + 1;
-                                            int tmp2 = Convert.ToInt16(tmp1 / 4);
-                                            string tmp3 = DecdeceData.Substring(tmp2, 1);
-                                            int tmp4 = tmp1 - (tmp2 * 4);
-                                            Byte tmp5 = 0x00;
+                                            int number = z + 1;
+                                            int digit = Convert.ToInt16(number / 4);
+                                            string digitText = ReplyData.Substring(digit, 1);
+                                            int bit = number - (digit * 4);
+                                            Byte digitValue = 0x00;
                                             try
                                             {
-                                                tmp5 = Convert.ToByte(tmp3, 16);
+                                                digitValue = Convert.ToByte(digitText, 16);
                                             }
                                             catch
                                             {
@@ -458,13 +458,13 @@ namespace NorvaRix
                                             }
 
                                             bool res = false;
-                                            int tmp6 = 0;
-                                            switch (tmp4)
+                                            int masked = 0;
+                                            switch (bit)
                                             {
                                                 case 0:
                                                     {
-                                                        tmp6 = (tmp5 & 0x08);
-                                                        if (tmp6 == 0x08)
+                                                        masked = (digitValue & 0x08);
+                                                        if (masked == 0x08)
                                                         {
                                                             res = true;
                                                         }
@@ -472,8 +472,8 @@ namespace NorvaRix
                                                     }
                                                 case 1:
                                                     {
-                                                        tmp6 = (tmp5 & 0x04);
-                                                        if (tmp6 == 0x04)
+                                                        masked = (digitValue & 0x04);
+                                                        if (masked == 0x04)
                                                         {
                                                             res = true;
                                                         }
@@ -481,8 +481,8 @@ namespace NorvaRix
                                                     }
                                                 case 2:
                                                     {
-                                                        tmp6 = (tmp5 & 0x02);
-                                                        if (tmp6 == 0x02)
+                                                        masked = (digitValue & 0x02);
+                                                        if (masked == 0x02)
                                                         {
                                                             res = true;
                                                         }
@@ -490,8 +490,8 @@ namespace NorvaRix
                                                     }
                                                 case 3:
                                                     {
-                                                        tmp6 = (tmp5 & 0x01);
-                                                        if (tmp6 == 0x01)
+                                                        masked = (digitValue & 0x01);
+                                                        if (masked == 0x01)
                                                         {
                                                             res = true;
                                                         }
@@ -504,23 +504,23 @@ namespace NorvaRix
                                             // BVVPRESENT holds 40 slots per zone and stores the
                                             // number plus 128. Example: zone 3, number 36 goes to
                                             // slot 80 + 35 = 115 as "164".
-                                            int tmpz = (group - 1) * 40 + z;
+                                            int slot = (group - 1) * 40 + z;
 
                                             // GROUP_BVVPRESENT has two flags per zone: the first
                                             // for numbers 1 to 35, the second for 36 to 40.
                                             // Example: zone 3 uses flags 4 and 5.
-                                            int tmpz1 = (group - 1) * 2;
+                                            int flag = (group - 1) * 2;
 
                                             if (res)
                                             {
-                                                BVVPRESENT[tmpz] = (tmp1 + 128).ToString();
+                                                BVVPRESENT[slot] = (number + 128).ToString();
                                                 if(z > 34)
                                                 {
-                                                    GROUP_BVVPRESENT[tmpz1 + 1] = true;
+                                                    GROUP_BVVPRESENT[flag + 1] = true;
                                                 }
                                                 else
                                                 {
-                                                    GROUP_BVVPRESENT[tmpz1]     = true;
+                                                    GROUP_BVVPRESENT[flag]     = true;
                                                 }
                                             }
                                         }
@@ -537,7 +537,7 @@ namespace NorvaRix
                             }
                             catch
                             {
-                                frmp.ProgressValue = c;
+                                frmp.ProgressValue = maxProgress;
                             }
                             stp = stp + 1;
                             t = t + 1;
@@ -571,13 +571,13 @@ namespace NorvaRix
             }
 
             // Считывание Идентификаторов  ИП для ШС в охране
-            DecdeceData = "";
+            ReplyData = "";
             ij = 0;
             nrep = 0;
 
             while (ij < CONF_DET_IDENTIFICAT.GetLength(0) && EnReadFromDevice)
             {
-                DecdeceData = "xx";
+                ReplyData = "xx";
 
                 int group = 0;
                 try
@@ -600,11 +600,11 @@ namespace NorvaRix
                     {
                         byte[] ibuf = FormationCommandRead(index, CONF_DET_IDENTIFICAT[ij, 3], CONF_DET_IDENTIFICAT[ij, 4], CONF_DET_IDENTIFICAT[ij, 5], LENBUF);
 
-                        DecdeceData = ReadFlow(ibuf, CONF_DET_IDENTIFICAT[ij, 6]);
+                        ReplyData = ReadFlow(ibuf, CONF_DET_IDENTIFICAT[ij, 6]);
 
                         Application.DoEvents(); // Обновляем состояние формы
 
-                        if (DecdeceData != "")
+                        if (ReplyData != "")
                         {
                             count = count + 1;
 
@@ -617,7 +617,7 @@ namespace NorvaRix
                                         // The hex reply is turned into text by
                                         // EncodingIdentificator and kept at the same index the
                                         // presence came from.
-                                        DET_IDENTIFICAT[ij] = EncodingIdentificator(DecdeceData);
+                                        DET_IDENTIFICAT[ij] = EncodingIdentificator(ReplyData);
                                         break;
                                     default:
                                         break;
@@ -630,7 +630,7 @@ namespace NorvaRix
                                 }
                                 catch
                                 {
-                                    frmp.ProgressValue = c;
+                                    frmp.ProgressValue = maxProgress;
                                 }
                                 stp = stp + 1;
                                 t = t + 1;
@@ -671,13 +671,13 @@ namespace NorvaRix
             }
 
             // Считывание Идентификаторов  ВВЧ
-            DecdeceData = "";
+            ReplyData = "";
             ij = 0;
             nrep = 0;
 
             while (ij < CONF_BVVCH_IDENTIFICAT.GetLength(0) && EnReadFromDevice)
             {
-                DecdeceData = "xx";
+                ReplyData = "xx";
 
                 int group = 0;
                 try
@@ -699,11 +699,11 @@ namespace NorvaRix
                     {
                         byte[] ibuf = FormationCommandRead(index, CONF_BVVCH_IDENTIFICAT[ij, 3], CONF_BVVCH_IDENTIFICAT[ij, 4], CONF_BVVCH_IDENTIFICAT[ij, 5], LENBUF);
 
-                        DecdeceData = ReadFlow(ibuf, CONF_BVVCH_IDENTIFICAT[ij, 6]);
+                        ReplyData = ReadFlow(ibuf, CONF_BVVCH_IDENTIFICAT[ij, 6]);
 
                         Application.DoEvents(); // Обновляем состояние формы
 
-                        if (DecdeceData != "")
+                        if (ReplyData != "")
                         {
                             count = count + 1;
 
@@ -713,7 +713,7 @@ namespace NorvaRix
                                 switch (clss)
                                 {
                                     case "IBC":
-                                        BVVCH_IDENTIFICAT[ij] = EncodingIdentificator(DecdeceData);
+                                        BVVCH_IDENTIFICAT[ij] = EncodingIdentificator(ReplyData);
                                         break;
                                     default:
                                         break;
@@ -726,7 +726,7 @@ namespace NorvaRix
                                 }
                                 catch
                                 {
-                                    frmp.ProgressValue = c;
+                                    frmp.ProgressValue = maxProgress;
                                 }
                                 stp = stp + 1;
                                 t = t + 1;
@@ -768,7 +768,7 @@ namespace NorvaRix
 
 
             // Считывание состояния ИТ
-            DecdeceData = "";
+            ReplyData = "";
             ij = 0;
             nrep = 0;
 
@@ -777,17 +777,17 @@ namespace NorvaRix
             // lines up with row ij.
             while (ij < CONF_IT_STATE.GetLength(0) && EnReadFromDevice)
             {
-                DecdeceData = "xx";
+                ReplyData = "xx";
 
                 byte[] ibuf = FormationCommandRead(index, CONF_IT_STATE[ij, 3], CONF_IT_STATE[ij, 4], CONF_IT_STATE[ij, 5], LENBUF);
                 string ss1 = "";
                 ss1 = Encoding.ASCII.GetString(ibuf);
 
-                DecdeceData = ReadFlow(ibuf, CONF_IT_STATE[ij, 6]);
+                ReplyData = ReadFlow(ibuf, CONF_IT_STATE[ij, 6]);
 
                 Application.DoEvents(); // Обновляем состояние формы
 
-                if (DecdeceData != "")
+                if (ReplyData != "")
                 {
                     count = count + 1;
 
@@ -795,7 +795,7 @@ namespace NorvaRix
                     switch (clss)
                     {
                         case "ITS":
-                            IT_STATE[ij] = DecdeceData;
+                            IT_STATE[ij] = ReplyData;
                             break;
                         default:
                             break;
@@ -809,7 +809,7 @@ namespace NorvaRix
                     }
                     catch
                     {
-                        frmp.ProgressValue = c;
+                        frmp.ProgressValue = maxProgress;
                     }
                     stp = stp + 1;
                     t = t + 1;
@@ -829,13 +829,13 @@ namespace NorvaRix
             }
 
             // Считывание Идентификаторов  ИТ
-            DecdeceData = "";
+            ReplyData = "";
             ij = 0;
             nrep = 0;
 
             while (ij < CONF_IT_IDENTIFICAT.GetLength(0) && EnReadFromDevice)
             {
-                DecdeceData = "xx";
+                ReplyData = "xx";
 
                 // Only IT entries whose state from the previous stage is not "00" get their
                 // identifier read. Row ij here must match row ij of CONF_IT_STATE.
@@ -845,11 +845,11 @@ namespace NorvaRix
                     string ss1 = "";
                     ss1 = Encoding.ASCII.GetString(ibuf);
 
-                    DecdeceData = ReadFlow(ibuf, CONF_IT_IDENTIFICAT[ij, 6]);
+                    ReplyData = ReadFlow(ibuf, CONF_IT_IDENTIFICAT[ij, 6]);
 
                     Application.DoEvents(); // Обновляем состояние формы
 
-                    if (DecdeceData != "")
+                    if (ReplyData != "")
                     {
                         count = count + 1;
 
@@ -857,7 +857,7 @@ namespace NorvaRix
                         switch (clss)
                         {
                             case "ITI":
-                                IT_IDENTIFICAT[ij] = EncodingIdentificator(DecdeceData);
+                                IT_IDENTIFICAT[ij] = EncodingIdentificator(ReplyData);
                                 break;
                             default:
                                 break;
@@ -871,7 +871,7 @@ namespace NorvaRix
                         }
                         catch
                         {
-                            frmp.ProgressValue = c;
+                            frmp.ProgressValue = maxProgress;
                         }
                         stp = stp + 1;
                         t = t + 1;
@@ -936,12 +936,12 @@ namespace NorvaRix
                     // slot 132 gives zone 2, written "02".
                     double group = k / 127;
                     datagroup = Convert.ToInt16(Math.Floor(group)) + 1;
-                    string ngroup = index.ToString("D2");
+                    string ndevice = index.ToString("D2");
                     string nzone = datagroup.ToString("D2");
                     string adr = APIPRESENT[k];
                     string identif = DET_IDENTIFICAT[k];
-                    dataGridView_Config.Rows.Add(nn.ToString(), ngroup, nzone, adr, identif);
-                    ListConfig.Add(ngroup + "|" + nzone + "|" + adr + "|" + identif);
+                    dataGridView_Config.Rows.Add(nn.ToString(), ndevice, nzone, adr, identif);
+                    ListConfig.Add(ndevice + "|" + nzone + "|" + adr + "|" + identif);
                 }
             }
 
@@ -954,12 +954,12 @@ namespace NorvaRix
                     // Fire entries use 40 slots per zone, so slot 115 gives zone 3.
                     double group = k / 40;
                     datagroup = Convert.ToInt16(Math.Floor(group)) + 1;
-                    string ngroup = index.ToString("D2");
+                    string ndevice = index.ToString("D2");
                     string nzone = datagroup.ToString("D2");
                     string adr = BVVPRESENT[k];
                     string identif = BVVCH_IDENTIFICAT[k];
-                    dataGridView_Config.Rows.Add(nn.ToString(), ngroup, nzone, adr, identif);
-                    ListConfig.Add(ngroup + "|" + nzone + "|" + adr + "|" + identif);
+                    dataGridView_Config.Rows.Add(nn.ToString(), ndevice, nzone, adr, identif);
+                    ListConfig.Add(ndevice + "|" + nzone + "|" + adr + "|" + identif);
                 }
             }
 
@@ -972,12 +972,12 @@ namespace NorvaRix
                 {
                     nn++;
                     zone = 22 + k;
-                    string ngroup = index.ToString("D2");
+                    string ndevice = index.ToString("D2");
                     string nzone = zone.ToString("D2");
                     string adr = "XXX";
                     string identit = IT_IDENTIFICAT[k];
-                    dataGridView_Config.Rows.Add(nn.ToString(), ngroup, nzone, adr, identit);
-                    ListConfig.Add(ngroup + "|" + nzone + "|" + adr + "|" + identit);
+                    dataGridView_Config.Rows.Add(nn.ToString(), ndevice, nzone, adr, identit);
+                    ListConfig.Add(ndevice + "|" + nzone + "|" + adr + "|" + identit);
                 }
             }
 
@@ -1057,14 +1057,14 @@ namespace NorvaRix
         /// <summary>
         /// Turns a hex string into text in code page 1251, two digits per byte. Input must have an
         /// even length of at most 60 digits. An odd length fails in Substring, and more than 30
-        /// bytes do not fit in str. The result is always 30 characters long.
+        /// bytes do not fit in the buffer. The result is always 30 characters long.
         /// </summary>
         private string EncodingIdentificator(string ident)
         {
             string stmp = "";
 
             int l = ident.Length;
-            Byte[] str = new byte[30];
+            Byte[] bytes = new byte[30];
             int i = 0;
             int j = 0;
 
@@ -1072,36 +1072,36 @@ namespace NorvaRix
 
             while (i < ident.Length)
             {
-                string tmp1 = ident.Substring(i, 2);
+                string pair = ident.Substring(i, 2);
 
                 try
                 {
-                    str[j] = Convert.ToByte(tmp1, 16);
+                    bytes[j] = Convert.ToByte(pair, 16);
                 }
                 catch
                 {
                     // A pair that is not hex becomes 0x10 rather than stopping the decode.
-                    str[j] = 0x10;
+                    bytes[j] = 0x10;
                 }
 
                 // From the first 0x00 on, every decoded byte becomes a space, so text after the
                 // terminator is blanked. Example: "414200" yields 'A', 'B' and a space, followed
                 // by 27 zero bytes from the unused part of the buffer.
-                if (str[j] == 0x00)
+                if (bytes[j] == 0x00)
                 {
                     zero = true;
                 }
 
                 if (zero)
                 {
-                    str[j] = 0x20;
+                    bytes[j] = 0x20;
                 }
                 i = i + 2;
                 j = j + 1;
 
             }
 
-            stmp = Encoding.GetEncoding(1251).GetString(str);
+            stmp = Encoding.GetEncoding(1251).GetString(bytes);
 
             return stmp;
         }
@@ -1527,15 +1527,15 @@ namespace NorvaRix
                 File.Delete(fn);
 
             // выделим имя файла
-            string[] patch = fn.Split('\\', '.');
-            string nameFile = patch[patch.Length - 2];
+            string[] parts = fn.Split('\\', '.');
+            string nameFile = parts[parts.Length - 2];
 
             // The path is split on both '\' and '.', and all pieces but the last are joined back
             // with '\', so the path must have no dot except the one before the extension. Example:
             // "C:\conf\1234.txt" gives the temporary file "C:\conf\1234tmp.txt".
-            int tmpl = patch.Length - 1;
+            int tmpl = parts.Length - 1;
             // сформируем путь для временного файла
-            string nfFn = string.Join("\\", patch, 0, tmpl) + "tmp.txt";
+            string nfFn = string.Join("\\", parts, 0, tmpl) + "tmp.txt";
 
             // если временный файл существует, удалить его
             if (File.Exists(nfFn))

@@ -54,11 +54,11 @@ namespace NorvaRix {
 						string[] buf = txt_buf.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 						if (buf.Length == 0) continue;
 						string test = buf[0].Trim();
-						string itmp1 = test.Length > 0 ? test.Substring(0, 1) : "";
+						string first = test.Length > 0 ? test.Substring(0, 1) : "";
 						// Because empty entries were dropped, a row with a blank field has fewer
 						// than seven parts and is skipped, just like rows whose first field starts
 						// with '#'.
-						if ((buf.Length == 7) && (itmp1 != "#"))
+						if ((buf.Length == 7) && (first != "#"))
 						{
 							i = i + 1;
 							// The row is rebuilt from the seven non-empty parts with untrimmed
@@ -85,16 +85,16 @@ namespace NorvaRix {
 					CV1500Conf[j].ER = conf_code_cv1500[0].Trim();
 					CV1500Conf[j].code = conf_code_cv1500[1].Trim();
 					CV1500Conf[j].name = conf_code_cv1500[2].Trim();
-					int iitmp1;
+					int group;
 					try {
 						// Convert.ToInt32 accepts surrounding spaces, so no Trim is needed. A
 						// non-numeric group becomes -1, which no group 0..99 matches, so that row
 						// is never written.
-						iitmp1 = Convert.ToInt32(conf_code_cv1500[3]);
+						group = Convert.ToInt32(conf_code_cv1500[3]);
 					} catch {
-						iitmp1 = -1;
+						group = -1;
 					}
-					CV1500Conf[j].namberGroup = iitmp1;
+					CV1500Conf[j].namberGroup = group;
 					CV1500Conf[j].groupSD = conf_code_cv1500[4].Trim();
 					CV1500Conf[j].zone = conf_code_cv1500[5].Trim();
 					CV1500Conf[j].EventType = conf_code_cv1500[6].Trim();
@@ -265,8 +265,8 @@ namespace NorvaRix {
 						string[] buf = txt_buf.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 						if (buf.Length == 0) continue;
 						string test = buf[0].Trim();
-						string itmp1 = test.Length > 0 ? test.Substring(0, 1) : "";
-						if ((buf.Length == 7) && (itmp1 != "#"))
+						string first = test.Length > 0 ? test.Substring(0, 1) : "";
+						if ((buf.Length == 7) && (first != "#"))
 						{
 							i = i + 1;
 							ListCodeElverelAddress.Add(buf[0] + '|' + buf[1] + '|' + buf[2] + '|' + buf[3] + '|' + buf[4] + '|' + buf[5] + '|' + buf[6]);
@@ -285,13 +285,13 @@ namespace NorvaRix {
 					ElverelAddressConf[j].ER = conf_code_v1[0].Trim();
 					ElverelAddressConf[j].code = conf_code_v1[1].Trim();
 					ElverelAddressConf[j].name = conf_code_v1[2].Trim();
-					int iitmp1;
+					int group;
 					try {
-						iitmp1 = Convert.ToInt32(conf_code_v1[3]);
+						group = Convert.ToInt32(conf_code_v1[3]);
 					} catch {
-						iitmp1 = -1;
+						group = -1;
 					}
-					ElverelAddressConf[j].namberGroup = iitmp1;
+					ElverelAddressConf[j].namberGroup = group;
 					ElverelAddressConf[j].groupSD = conf_code_v1[4].Trim();
 					ElverelAddressConf[j].zone = conf_code_v1[5].Trim();
 					ElverelAddressConf[j].EventType = conf_code_v1[6].Trim();

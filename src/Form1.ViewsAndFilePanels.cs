@@ -205,9 +205,9 @@ string pach_file = path + "\\" + fileNameElverel832Configuration;
 // Read a configuration
 if (File.Exists(pach_file) == true)
 {
-string zero = "BVSH";
-string one = "BKN";
-string two = "BVK8";
+string kindLOOP = "BVSH";
+string kindBKN = "BKN";
+string kindOUT = "BVK8";
 // Code page 1251 is the Windows Cyrillic encoding, so non-ASCII names read correctly. The same
 // code page is used by every reader here.
 StreamReader objReader = new StreamReader(pach_file, System.Text.Encoding.GetEncoding(1251));
@@ -237,7 +237,7 @@ int len = stroka.Length;
 if (len==10)
 {
 string code = stroka[0].Trim().ToUpper();
-if (code==zero)
+if (code==kindLOOP)
 {
 code = stroka[7].Trim().ToUpper();
 switch (code)
@@ -258,7 +258,7 @@ iLOOPI++;
 break;
 }
 }
-if (code==one)
+if (code==kindBKN)
 {
 code = stroka[7].Trim().ToUpper();
 switch (code)
@@ -277,7 +277,7 @@ iBKNI++;
 break;
 }
 }
-if (code==two)
+if (code==kindOUT)
 {
 code = stroka[7].Trim().ToUpper();
 switch (code)
@@ -459,7 +459,7 @@ private void FormationListConfiguration2()
 // Filling in of table of a configuration
 int zone=0;
 int shleif=0;
-int aaa=0;
+int number_obj=0;
 ClearTableConfig();
 ListConfig.Clear();
 int NN = 0;
@@ -484,12 +484,12 @@ try
 shleif = Convert.ToInt32(stroka[1]);
 }catch{}
 string tmp_shleif = shleif.ToString("D2");
-aaa = 0;
+number_obj = 0;
 try
 {
-aaa = Convert.ToInt32(stroka[2]);
+number_obj = Convert.ToInt32(stroka[2]);
 }catch{}
-string tmp_number_obj = aaa.ToString("D3");
+string tmp_number_obj = number_obj.ToString("D3");
 string tmp_dev_type = stroka[3];
 dataGridView_Config.Rows.Add(NN.ToString(),tmp_zone,tmp_shleif,tmp_number_obj,tmp_dev_type);
 ListConfig.Add(tmp_zone+"|"+tmp_shleif+"|"+tmp_number_obj+"|"+tmp_dev_type);
@@ -571,16 +571,16 @@ string[] stroka = tmp.Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntri
 Elverel2Conf[i].ER = stroka[0].Trim();
 Elverel2Conf[i].code = stroka[1].Trim();
 Elverel2Conf[i].name = stroka[2].Trim();
-int vid = -1;
+int group = -1;
 try
 {
 // A non-numeric group field is stored as -1.
-vid = Convert.ToInt32(stroka[3]);
+group = Convert.ToInt32(stroka[3]);
 }catch
 {
-vid = -1;
+group = -1;
 }
-Elverel2Conf[i].namberGroup = vid;
+Elverel2Conf[i].namberGroup = group;
 Elverel2Conf[i].groupSD = stroka[4].Trim();
 Elverel2Conf[i].zone = stroka[5].Trim();
 Elverel2Conf[i].EventType = stroka[6].Trim();
@@ -598,7 +598,7 @@ private void FormationListConfiguration4()
 // Filling in of table of a configuration
 int zone=0;
 int shleif=0;
-int aaa=0;
+int number_obj=0;
 ClearTableConfig();
 ListConfig.Clear();
 int NN = 0;
@@ -620,12 +620,12 @@ try
 shleif = Convert.ToInt32(stroka[1]);
 }catch{}
 string tmp_shleif = shleif.ToString("D2");
-aaa = 0;
+number_obj = 0;
 try
 {
-aaa = Convert.ToInt32(stroka[2]);
+number_obj = Convert.ToInt32(stroka[2]);
 }catch{}
-string tmp_number_obj = aaa.ToString("D3");
+string tmp_number_obj = number_obj.ToString("D3");
 string tmp_dev_type = stroka[3];
 dataGridView_Config.Rows.Add(NN.ToString(),tmp_zone,tmp_shleif,tmp_number_obj,tmp_dev_type);
 ListConfig.Add(tmp_zone+"|"+tmp_shleif+"|"+tmp_number_obj+"|"+tmp_dev_type);
@@ -699,15 +699,15 @@ string[] stroka = tmp.Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntri
 Elverel4Conf[i].ER = stroka[0].Trim();
 Elverel4Conf[i].code = stroka[1].Trim();
 Elverel4Conf[i].name = stroka[2].Trim();
-int vid = -1;
+int group = -1;
 try
 {
-vid = Convert.ToInt32(stroka[3]);
+group = Convert.ToInt32(stroka[3]);
 }catch
 {
-vid = -1;
+group = -1;
 }
-Elverel4Conf[i].namberGroup = vid;
+Elverel4Conf[i].namberGroup = group;
 Elverel4Conf[i].groupSD = stroka[4].Trim();
 Elverel4Conf[i].zone = stroka[5].Trim();
 Elverel4Conf[i].EventType = stroka[6].Trim();
@@ -725,7 +725,7 @@ private void FormationListConfiguration8()
 // Filling in of table of a configuration
 int zone=0;
 int shleif=0;
-int aaa=0;
+int number_obj=0;
 ClearTableConfig();
 ListConfig.Clear();
 int NN = 0;
@@ -747,12 +747,12 @@ try
 shleif = Convert.ToInt32(stroka[1]);
 }catch{}
 string tmp_shleif = shleif.ToString("D2");
-aaa = 0;
+number_obj = 0;
 try
 {
-aaa = Convert.ToInt32(stroka[2]);
+number_obj = Convert.ToInt32(stroka[2]);
 }catch{}
-string tmp_number_obj = aaa.ToString("D3");
+string tmp_number_obj = number_obj.ToString("D3");
 string tmp_dev_type = stroka[3];
 dataGridView_Config.Rows.Add(NN.ToString(),tmp_zone,tmp_shleif,tmp_number_obj,tmp_dev_type);
 ListConfig.Add(tmp_zone+"|"+tmp_shleif+"|"+tmp_number_obj+"|"+tmp_dev_type);

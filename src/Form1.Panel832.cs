@@ -117,11 +117,11 @@ namespace NorvaRix
             EnReadFromDevice = true;
             int danniye = 0; string s1 = "Stop monitoring!!!", s2 = "MONITORING ON", s3 = "", s4 = "";
             s1 = "Leave from a mode of designing!!!"; s2 = "BUILDER";
-            bool inLoor = true;
-            inLoor = OpenSerialPort();
+            bool resultInit = true;
+            resultInit = OpenSerialPort();
             s3 = "Port"; s4 = "Is not accessible!!!";
 
-            if (inLoor == false)
+            if (resultInit == false)
             {
                 System.Windows.Forms.MessageBox.Show(FindDictionaryString(s3, il) + " " +
                     serialPort1.PortName + " " + FindDictionaryString(s4, il), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -129,7 +129,7 @@ namespace NorvaRix
             }
             // выясним количество опрашиваемых шлейфов , или нет
             int nb = 0; //сумма шлейфов
-            int mess = 0;
+            int maxProgress = 0;
             // nb counts the rows whose first column is set in all six tables and becomes the
             // progress maximum. counter1 moves once per answered or abandoned item.
             for (int i = 0; i < CONFIGBKN832.GetLength(0); i++)
@@ -175,14 +175,14 @@ namespace NorvaRix
                 }
             }
             nb++; // + шлейф 35
-            mess += nb;
+            maxProgress += nb;
             DownloadProgectsForm DPForm = new DownloadProgectsForm(Dictionary);
             DPForm._il = il;
             DPForm.Show();
-            DPForm.ProgressMax = mess;
+            DPForm.ProgressMax = maxProgress;
             DPForm.ProgressValue = 0;
             //запрос состояний шлейфов и реле
-            int counter = 20;//время ожидания ответа в тиках(1 тик=100 мс)
+            int LENBUF = 20;
             int counter1 = 0;
             int maxCounter = 5;
             // The device address is one more than indexElverel. FormationListConfiguration832 puts
@@ -199,7 +199,7 @@ namespace NorvaRix
             {
                 ReadingAnsver = "xx";
                 byte[] buffMessege = FormationCommandRead832(taddr, CONFIGLOOP832[loopidx, 3],
-                CONFIGLOOP832[loopidx, 4], CONFIGLOOP832[loopidx, 5], counter);
+                CONFIGLOOP832[loopidx, 4], CONFIGLOOP832[loopidx, 5], LENBUF);
                 ReadingAnsver = ReadFlow(buffMessege, CONFIGLOOP832[loopidx, 6]);
                 System.Windows.Forms.Application.DoEvents();
                 // An empty reply counts as a failed try, and the same row is requested again.
@@ -224,7 +224,7 @@ namespace NorvaRix
                     {
                         // If setting the progress value throws, the bar is set to its maximum
                         // instead.
-                        DPForm.ProgressValue = mess;
+                        DPForm.ProgressValue = maxProgress;
                     }
                     counter1++;
                 }
@@ -254,7 +254,7 @@ namespace NorvaRix
             {
                 ReadingAnsver = "xx";
                 byte[] buffMessege = FormationCommandRead832(taddr, CONFIGOUT832[loopidx, 3],
-                CONFIGOUT832[loopidx, 4], CONFIGOUT832[loopidx, 5], counter);
+                CONFIGOUT832[loopidx, 4], CONFIGOUT832[loopidx, 5], LENBUF);
                 ReadingAnsver = ReadFlow(buffMessege, CONFIGOUT832[loopidx, 6]);
                 System.Windows.Forms.Application.DoEvents();
                 if (ReadingAnsver != "")
@@ -273,7 +273,7 @@ namespace NorvaRix
                     }
                     catch
                     {
-                        DPForm.ProgressValue = mess;
+                        DPForm.ProgressValue = maxProgress;
                     }
                     counter1++;
                 }
@@ -297,7 +297,7 @@ namespace NorvaRix
             {
                 ReadingAnsver = "xx";
                 byte[] buffMessege = FormationCommandRead832(taddr, CONFIGBKN832[loopidx, 3],
-                CONFIGBKN832[loopidx, 4], CONFIGBKN832[loopidx, 5], counter);
+                CONFIGBKN832[loopidx, 4], CONFIGBKN832[loopidx, 5], LENBUF);
                 ReadingAnsver = ReadFlow(buffMessege, CONFIGBKN832[loopidx, 6]);
                 System.Windows.Forms.Application.DoEvents();
                 if (ReadingAnsver != "")
@@ -316,7 +316,7 @@ namespace NorvaRix
                     }
                     catch
                     {
-                        DPForm.ProgressValue = mess;
+                        DPForm.ProgressValue = maxProgress;
                     }
                     counter1++;
                 }
@@ -345,7 +345,7 @@ namespace NorvaRix
                 {
                     ReadingAnsver = "xx";
                     byte[] buffMessege = FormationCommandRead832(taddr, CONFIGIBKN832[loopidx, 3],
-                    CONFIGIBKN832[loopidx, 4], CONFIGIBKN832[loopidx, 5], counter);
+                    CONFIGIBKN832[loopidx, 4], CONFIGIBKN832[loopidx, 5], LENBUF);
                     ReadingAnsver = ReadFlow(buffMessege, CONFIGIBKN832[loopidx, 6]);
                     System.Windows.Forms.Application.DoEvents();
                     string sIndefication = "";
@@ -386,7 +386,7 @@ namespace NorvaRix
                         }
                         catch
                         {
-                            DPForm.ProgressValue = mess;
+                            DPForm.ProgressValue = maxProgress;
                         }
                         counter1++;
                     }
@@ -421,7 +421,7 @@ namespace NorvaRix
                 {
                     ReadingAnsver = "xx";
                     byte[] buffMessege = FormationCommandRead832(taddr, CONFIGILOOP832[loopidx, 3],
-                    CONFIGILOOP832[loopidx, 4], CONFIGILOOP832[loopidx, 5], counter);
+                    CONFIGILOOP832[loopidx, 4], CONFIGILOOP832[loopidx, 5], LENBUF);
                     ReadingAnsver = ReadFlow(buffMessege, CONFIGILOOP832[loopidx, 6]);
                     System.Windows.Forms.Application.DoEvents();
                     if (ReadingAnsver != "")
@@ -448,7 +448,7 @@ namespace NorvaRix
                         }
                         catch
                         {
-                            DPForm.ProgressValue = mess;
+                            DPForm.ProgressValue = maxProgress;
                         }
                         counter1++;
                     }
@@ -487,7 +487,7 @@ namespace NorvaRix
                 {
                     ReadingAnsver = "xx";
                     byte[] buffMessege = FormationCommandRead832(taddr, CONFIGIOUT832[loopidx, 3],
-                    CONFIGIOUT832[loopidx, 4], CONFIGIOUT832[loopidx, 5], counter);
+                    CONFIGIOUT832[loopidx, 4], CONFIGIOUT832[loopidx, 5], LENBUF);
                     ReadingAnsver = ReadFlow(buffMessege, CONFIGIOUT832[loopidx, 6]);
                     System.Windows.Forms.Application.DoEvents();
                     if (ReadingAnsver != "")
@@ -512,7 +512,7 @@ namespace NorvaRix
                         }
                         catch
                         {
-                            DPForm.ProgressValue = mess;
+                            DPForm.ProgressValue = maxProgress;
                         }
                         counter1++; nb++;
                     }
@@ -682,28 +682,28 @@ namespace NorvaRix
         {
             // Only 20 bytes fit, so ident must be at most 40 hex characters and of even length, or
             // Substring or the index throws. Slots past the reply stay zero.
-            byte[] T = new byte[20];
+            byte[] bytes = new byte[20];
             int i = 0, k = 0;
-            bool enForm = false;
+            bool zero = false;
             while (i < ident.Length)
             {
                 string s = ident.Substring(i, 2);
                 try
                 {
-                    T[k] = System.Convert.ToByte(s, 16);
+                    bytes[k] = System.Convert.ToByte(s, 16);
 
                 }
                 catch
                 {
                     // A pair that is not valid hex is stored as 0x10 instead of stopping the
                     // decode.
-                    T[k] = 0x10;
+                    bytes[k] = 0x10;
 
                 }
                 // From the first zero byte on, every byte becomes a space, so text after a
                 // terminator is blanked; e.g. hex "41420043" gives bytes 41 42 20 20.
-                if (T[k] == 0) enForm = true;//эксперимент
-                if (enForm) T[k] = 0x20;//эксперимент
+                if (bytes[k] == 0) zero = true;//эксперимент
+                if (zero) bytes[k] = 0x20;//эксперимент
                 i += 2;
                 k++;
             }
@@ -713,7 +713,7 @@ namespace NorvaRix
 
             // Code page 1251 maps one byte to one character, so the result is always 20 characters
             // long; unused trailing slots come out as NUL characters.
-            str = System.Text.Encoding.GetEncoding(1251).GetString(T);
+            str = System.Text.Encoding.GetEncoding(1251).GetString(bytes);
             return str;
         }
         //--------------------------------------------------------------
@@ -789,7 +789,7 @@ namespace NorvaRix
             // ObjectNumber.
             string tmpfolder_pcn = "";
             string tmpfolder_backup = "";
-            int danniye = 0;
+            int nrecord = 0;
             for (int z = 0; z < 100; z++)//сканируем 0-99 групп
             {
 
@@ -903,7 +903,7 @@ namespace NorvaRix
                 if (kol > 0)
                 {
                     // The folders are created or cleared and tmpfolder_pcn set once, at the first
-                    // group that yields a line. danniye counts that group's lines, so the result
+                    // group that yields a line. nrecord counts that group's lines, so the result
                     // label is green when any group file is written.
                     if (tmpfolder_pcn == "")
                     {
@@ -944,7 +944,7 @@ namespace NorvaRix
                         {
                             DeleteFiles(tmpfolder_backup);
                         }
-                        danniye += kol;
+                        nrecord += kol;
                     }//if
                     if (tmpfolder_pcn != "")
                     {
@@ -963,7 +963,7 @@ namespace NorvaRix
                 }
 
             }//for
-            if (danniye > 0)
+            if (nrecord > 0)
             {
                 label_BuildInfo.BackColor = Color.Lime;
                 label_BuildInfo.Text = "Файлы конфигурации ПЦН созданы успешно.";

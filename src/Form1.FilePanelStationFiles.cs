@@ -19,13 +19,13 @@ namespace NorvaRix
             int objectCount = 0;
             for (int i = 0; i < 100; i++)
             {
-                int tmpStr = 0;
+                int lineCount = 0;
                 string Group = i.ToString("D2");
                 // ListTmp is shared by all groups and must be cleared here, or lines from the
                 // previous group would end up in this file.
                 ListTmp.Clear();
-                // Four header lines come before the event lines. tmpStr counts only event lines,
-                // so a group with nothing but the header gets no file.
+                // Four header lines come before the event lines. lineCount counts only event
+                // lines, so a group with nothing but the header gets no file.
                 ListTmp.Add(Hgriphon);
                 ListTmp.Add(ObjectNumber + Group);
                 ListTmp.Add("3600");
@@ -80,7 +80,7 @@ namespace NorvaRix
                                                 // stays as written.
                                                 string Str = Str0.Replace("\n", Environment.NewLine);
                                                 ListTmp.Add(Str);
-                                                tmpStr += 1;
+                                                lineCount += 1;
                                         }
                                     }
                                 }
@@ -90,7 +90,7 @@ namespace NorvaRix
                                     string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + Source_Event + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                     string Str = Str0.Replace("\n", Environment.NewLine);
                                     ListTmp.Add(Str);
-                                    tmpStr += 1;
+                                    lineCount += 1;
                                 }
                             }
                         }
@@ -108,7 +108,7 @@ namespace NorvaRix
                                             string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + tmpStrZone + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                             string Str = Str0.Replace("\n", Environment.NewLine);
                                             ListTmp.Add(Str);
-                                            tmpStr += 1;
+                                            lineCount += 1;
                                     }
                                 }
                             }
@@ -120,12 +120,12 @@ namespace NorvaRix
                                 string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + Source_Event + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                 string Str = Str0.Replace("\n", Environment.NewLine);
                                 ListTmp.Add(Str);
-                                tmpStr += 1;
+                                lineCount += 1;
                             }
                         }
                     }
                 }
-                if (tmpStr > 0)
+                if (lineCount > 0)
                 {
                     // Folders are prepared once, at the first group that produced an event line.
                     if (pathFull == "")
@@ -168,7 +168,7 @@ namespace NorvaRix
                         }
                         // Only that first group's lines are counted, so the result label is green
                         // when any group file is written.
-                        objectCount += tmpStr;
+                        objectCount += lineCount;
                     }
                     // pathFull is non-empty once the first written group set it, so this check
                     // also governs the later groups in the same run.
@@ -213,7 +213,7 @@ namespace NorvaRix
             int objectCount = 0;
             for (int i = 0; i < 100; i++)
             {
-                int tmpStr = 0;
+                int lineCount = 0;
                 string Group = i.ToString("D2");
                 ListTmp.Clear();
                 ListTmp.Add(Hgriphon);
@@ -255,7 +255,7 @@ namespace NorvaRix
                                                 string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + tmpStrZone + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                                 string Str = Str0.Replace("\n", Environment.NewLine);
                                                 ListTmp.Add(Str);
-                                                tmpStr += 1;
+                                                lineCount += 1;
                                         }
                                     }
                                 }
@@ -265,7 +265,7 @@ namespace NorvaRix
                                     string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + Source_Event + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                     string Str = Str0.Replace("\n", Environment.NewLine);
                                     ListTmp.Add(Str);
-                                    tmpStr += 1;
+                                    lineCount += 1;
                                 }
                             }
                         }
@@ -283,7 +283,7 @@ namespace NorvaRix
                                             string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + tmpStrZone + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                             string Str = Str0.Replace("\n", Environment.NewLine);
                                             ListTmp.Add(Str);
-                                            tmpStr += 1;
+                                            lineCount += 1;
                                     }
                                 }
                             }
@@ -293,12 +293,12 @@ namespace NorvaRix
                                 string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + Source_Event + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                 string Str = Str0.Replace("\n", Environment.NewLine);
                                 ListTmp.Add(Str);
-                                tmpStr += 1;
+                                lineCount += 1;
                             }
                         }
                     }
                 }
-                if (tmpStr > 0)
+                if (lineCount > 0)
                 {
                     // As in the other builders, folders are set up once, at the first group with
                     // event lines.
@@ -336,7 +336,7 @@ namespace NorvaRix
                         {
                             DeleteFiles(pathFullBack);
                         }
-                        objectCount += tmpStr;
+                        objectCount += lineCount;
                     }
                     if (pathFull != "")
                     {
@@ -374,7 +374,7 @@ namespace NorvaRix
             int objectCount = 0;
             for (int i = 0; i < 100; i++)
             {
-                int tmpStr = 0;
+                int lineCount = 0;
                 string Group = i.ToString("D2");
                 ListTmp.Clear();
                 ListTmp.Add(Hgriphon);
@@ -416,7 +416,7 @@ namespace NorvaRix
                                                 string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + tmpStrZone + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                                 string Str = Str0.Replace("\n", Environment.NewLine);
                                                 ListTmp.Add(Str);
-                                                tmpStr += 1;
+                                                lineCount += 1;
                                         }
                                     }
                                 }
@@ -426,7 +426,7 @@ namespace NorvaRix
                                     string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + Source_Event + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                     string Str = Str0.Replace("\n", Environment.NewLine);
                                     ListTmp.Add(Str);
-                                    tmpStr += 1;
+                                    lineCount += 1;
                                 }
                             }
                         }
@@ -444,7 +444,7 @@ namespace NorvaRix
                                             string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + tmpStrZone + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                             string Str = Str0.Replace("\n", Environment.NewLine);
                                             ListTmp.Add(Str);
-                                            tmpStr += 1;
+                                            lineCount += 1;
                                     }
                                 }
                             }
@@ -454,12 +454,12 @@ namespace NorvaRix
                                 string Str0 = '#' + "C:" + Code_Event + "Q:" + Event_State + "I:" + Source_Event + "T:" + Event_Type + "M:" + Name_Event + " " + name + "\\n";
                                 string Str = Str0.Replace("\n", Environment.NewLine);
                                 ListTmp.Add(Str);
-                                tmpStr += 1;
+                                lineCount += 1;
                             }
                         }
                     }
                 }
-                if (tmpStr > 0)
+                if (lineCount > 0)
                 {
                     // As in the other builders, folders are set up once, at the first group with
                     // event lines.
@@ -497,7 +497,7 @@ namespace NorvaRix
                         {
                             DeleteFiles(pathFullBack);
                         }
-                        objectCount += tmpStr;
+                        objectCount += lineCount;
                     }
                     if (pathFull != "")
                     {

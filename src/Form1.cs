@@ -55,9 +55,8 @@ namespace NorvaRix
             }
 
             // Default detector names count 1 to 127 within each block of 127 entries. Index 0
-            // gives 1, 126 gives 127, and 127 gives 1 again. ii is a float but holds whole
-            // numbers, so ToString gives "1", "2" and so on.
-            float ii = 1;
+            // gives 1, 126 gives 127, and 127 gives 1 again.
+            int ii = 1;
             int j2;
             for (i = 0; i < DET_IDENTIFICAT.GetLength(0); i++)
             {
@@ -155,11 +154,6 @@ namespace NorvaRix
                         continue;
                     }
                     string s = "";
-                    s = line.Substring(0, 1);
-                    if (s != "#")
-                    {
-                        s = "";
-                    }
                     // Only lines ending in ';' are records. The ';' is removed before splitting,
                     // and a record needs exactly 10 comma-separated fields.
                     s = line.Substring(line.Length - 1, 1);
@@ -167,10 +161,9 @@ namespace NorvaRix
                     {
                         line = line.Substring(0, line.Length - 1);
 
-                        string[] split_line = (line).Split(new[] { ',' });
+                        string[] split_line = line.Split(new[] { ',' });
 
-                        int split_line_length = split_line.Length;
-                        if (split_line_length != 10)
+                        if (split_line.Length != 10)
                         {
                             continue;
                         }
@@ -310,20 +303,14 @@ namespace NorvaRix
                         continue;
                     }
                     string s = "";
-                    s = line.Substring(0, 1);
-                    if (s != "#")
-                    {
-                        s = "";
-                    }
                     s = line.Substring(line.Length - 1, 1);
                     if (s == ";")
                     {
                         line = line.Substring(0, line.Length - 1);
 
-                        string[] split_line = (line).Split(new[] { ',' });
+                        string[] split_line = line.Split(new[] { ',' });
 
-                        int split_line_length = split_line.Length;
-                        if (split_line_length != 10)
+                        if (split_line.Length != 10)
                         {
                             continue;
                         }
@@ -457,11 +444,11 @@ namespace NorvaRix
             int len = Convert.ToInt32(dlina);
             int negLen = ~len + 1;
 
-            string negLenHex = (negLen).ToString("X");
+            string negLenHex = negLen.ToString("X");
             string LenByte = "FF";
             if (negLenHex.Length == 1) { LenByte = "0" + negLenHex; }
             if (negLenHex.Length == 2) { LenByte = negLenHex; }
-            if (negLenHex.Length > 2) { LenByte = negLenHex.Substring((negLenHex.Length) - 2, 2); }
+            if (negLenHex.Length > 2) { LenByte = negLenHex.Substring(negLenHex.Length - 2, 2); }
 
             string AdrDev = "";
 
@@ -499,7 +486,7 @@ namespace NorvaRix
             string sumHex = sum.ToString("X");
             if (sumHex.Length == 1) { checksum = "0" + sumHex; }
             if (sumHex.Length == 2) { checksum = sumHex; }
-            if (sumHex.Length > 2) { checksum = sumHex.Substring((sumHex.Length) - 2, 2); }
+            if (sumHex.Length > 2) { checksum = sumHex.Substring(sumHex.Length - 2, 2); }
             str = str + checksum;
 
 
@@ -554,7 +541,7 @@ namespace NorvaRix
                     }
                 }
 
-                catch (Exception ex) { string mes = ex.Message; }
+                catch { }
 
                 char[] valsl = NewCharArray(128, '|');
 
@@ -586,9 +573,8 @@ namespace NorvaRix
 
                     }
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string mes = ex.Message;
                     // Recovery: read once more without resending. If the first '|'-separated chunk
                     // is longer than 14 characters the reply is kept, otherwise the command is
                     // resent through ReadComRepeat.
@@ -663,9 +649,8 @@ namespace NorvaRix
                 }
             }
 
-            catch (Exception ex)
+            catch
             {
-                string mes = ex.Message;
 
                 str1 = "";
                 ErrorReadCOM = true;
@@ -705,9 +690,8 @@ namespace NorvaRix
 
                 }
             }
-            catch (Exception ex)
+            catch
             {
-                string mes = ex.Message;
                 ErrorReadCOM = true;
             }
             return Val_sl1;
@@ -730,7 +714,7 @@ namespace NorvaRix
                     serialPort1.Write(Command, 0, Command.Length);
                 }
             }
-            catch (Exception ex) { string mss = ex.Message; }
+            catch { }
 
             char[] Val_sl1 = NewCharArray(128, '|');
 
@@ -757,9 +741,8 @@ namespace NorvaRix
                     if (Byte_Val == 5) { break; }
                 }
             }
-            catch (Exception ex)
+            catch
             {
-                string mss = ex.Message;
             }
             string str = new string(Val_sl1);
             string[] str_split;

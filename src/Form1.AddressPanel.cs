@@ -24,13 +24,11 @@ namespace NorvaRix
         /// </summary>
         private void LoadConfigFromElverelAddress()
         {
-            int count = 0;
             // Every stage loop checks this flag. Only the first stage clears it, after five failed
             // attempts on one row, and that skips every later stage.
             EnReadFromDevice = true;
 
-            bool resultInit = false;
-            resultInit = OpenSerialPort();
+            bool resultInit = OpenSerialPort();
 
             if (resultInit == false)
             {
@@ -102,8 +100,7 @@ namespace NorvaRix
 
             t = t + 1;
 
-            // maxProgress stays fixed from here on. The later increments of t do not change the
-            // bar's maximum.
+            // maxProgress stays fixed from here on.
             maxProgress = maxProgress + t;
 
             DownloadProgectsForm frmp = new DownloadProgectsForm(Dictionary);
@@ -118,11 +115,6 @@ namespace NorvaRix
             int stp = 0;
             int repcnt = 5;
 
-            Stopwatch stopwatch = new Stopwatch();
-
-            stopwatch.Reset();
-            stopwatch.Start();
-
             // The combo box index is zero-based and the device address is one-based, so selection
             // 0 reads address 1.
             int index = indexElverel+1;
@@ -134,8 +126,6 @@ namespace NorvaRix
 
             while (ij < CONF_BSHA_STATE.GetLength(0) && EnReadFromDevice)
             {
-                ReplyData = "xx";
-
                 byte[] ibuf = FormationCommandRead(index, CONF_BSHA_STATE[ij, 3], CONF_BSHA_STATE[ij, 4], CONF_BSHA_STATE[ij, 5], LENBUF);
 
                 // An empty result counts as a failed attempt and the same row is asked again. nrep
@@ -148,8 +138,6 @@ namespace NorvaRix
 
                 if (ReplyData != "")
                 {
-                    count = count + 1;
-
                     int group = 0;
                     try
                     {
@@ -194,13 +182,11 @@ namespace NorvaRix
                             frmp.ProgressValue = maxProgress;
                         }
                         stp = stp + 1;
-                        t = t + 1;
                     }
                     else
                     {
                         ij = ij + 1;
                         stp = stp + 1;
-                        t = t + 1;
                     }
                 }
                 else
@@ -214,13 +200,11 @@ namespace NorvaRix
                 {
                     ij = ij + 1;
                     stp = stp + 1;
-                    t = t + 1;
                     nrep = 0;
                     EnReadFromDevice = false;
                 }
             }
 
-            ReplyData = "";
             ij = 0;
             nrep = 0;
             // From here on, three failed attempts skip only the current row. EnReadFromDevice
@@ -231,8 +215,6 @@ namespace NorvaRix
 
             while (ij < CONF_DET_STATE_PRESENT.GetLength(0) && EnReadFromDevice)
             {
-                ReplyData = "xx";
-
                 int group = 0;
                 try
                 {
@@ -258,8 +240,6 @@ namespace NorvaRix
 
                     if (ReplyData != "")
                     {
-                        count = count + 1;
-
                         if (group > 0 & group < 16)
                         {
                             string clss = CONF_DET_STATE_PRESENT[ij, 6];
@@ -365,13 +345,11 @@ namespace NorvaRix
                                 frmp.ProgressValue = maxProgress;
                             }
                             stp = stp + 1;
-                            t = t + 1;
                         }
                         else
                         {
                             ij = ij + 1;
                             stp = stp + 1;
-                            t = t + 1;
                         }
                     }
                     else
@@ -383,7 +361,6 @@ namespace NorvaRix
                     {
                         ij = ij + 1;
                         stp = stp + 1;
-                        t = t + 1;
                         nrep = 0;
                     }
                 }
@@ -391,20 +368,16 @@ namespace NorvaRix
                 {
                     ij = ij + 1;
                     stp = stp + 1;
-                    t = t + 1;
                 }
             }
 
             //Считываем информацию о групах ВВ
 
-            ReplyData = "";
             ij = 0;
             nrep = 0;
 
             while (ij < CONF_BVV_STATE_PRESENT.GetLength(0) && EnReadFromDevice)
             {
-                ReplyData = "xx";
-
                 int group = 0;
                 try
                 {
@@ -427,8 +400,6 @@ namespace NorvaRix
 
                     if (ReplyData != "")
                     {
-                        count = count + 1;
-
                         if (group > 0 & group < 16)
                         {
                             string clss = CONF_BVV_STATE_PRESENT[ij, 6];
@@ -540,13 +511,11 @@ namespace NorvaRix
                                 frmp.ProgressValue = maxProgress;
                             }
                             stp = stp + 1;
-                            t = t + 1;
                         }
                         else
                         {
                             ij = ij + 1;
                             stp = stp + 1;
-                            t = t + 1;
                         }
                     }
                     else
@@ -558,7 +527,6 @@ namespace NorvaRix
                     {
                         ij = ij + 1;
                         stp = stp + 1;
-                        t = t + 1;
                         nrep = 0;
                     }
                 }
@@ -566,19 +534,15 @@ namespace NorvaRix
                 {
                     ij = ij + 1;
                     stp = stp + 1;
-                    t = t + 1;
                 }
             }
 
             // Считывание Идентификаторов  ИП для ШС в охране
-            ReplyData = "";
             ij = 0;
             nrep = 0;
 
             while (ij < CONF_DET_IDENTIFICAT.GetLength(0) && EnReadFromDevice)
             {
-                ReplyData = "xx";
-
                 int group = 0;
                 try
                 {
@@ -606,8 +570,6 @@ namespace NorvaRix
 
                         if (ReplyData != "")
                         {
-                            count = count + 1;
-
                             if (group > 0 & group < 16)
                             {
                                 string clss = CONF_DET_IDENTIFICAT[ij, 6];
@@ -633,13 +595,11 @@ namespace NorvaRix
                                     frmp.ProgressValue = maxProgress;
                                 }
                                 stp = stp + 1;
-                                t = t + 1;
                             }
                             else
                             {
                                 ij = ij + 1;
                                 stp = stp + 1;
-                                t = t + 1;
                             }
                         }
                         else
@@ -651,7 +611,6 @@ namespace NorvaRix
                         {
                             ij = ij + 1;
                             stp = stp + 1;
-                            t = t + 1;
                             nrep = 0;
                         }
                     }
@@ -659,26 +618,21 @@ namespace NorvaRix
                     {
                         ij = ij + 1;
                         stp = stp + 1;
-                        t = t + 1;
                     }
                 }
                 else
                 {
                     ij = ij + 1;
                     stp = stp + 1;
-                    t = t + 1;
                 }
             }
 
             // Считывание Идентификаторов  ВВЧ
-            ReplyData = "";
             ij = 0;
             nrep = 0;
 
             while (ij < CONF_BVVCH_IDENTIFICAT.GetLength(0) && EnReadFromDevice)
             {
-                ReplyData = "xx";
-
                 int group = 0;
                 try
                 {
@@ -705,8 +659,6 @@ namespace NorvaRix
 
                         if (ReplyData != "")
                         {
-                            count = count + 1;
-
                             if (group > 0 & group < 16)
                             {
                                 string clss = CONF_BVVCH_IDENTIFICAT[ij, 6];
@@ -729,13 +681,11 @@ namespace NorvaRix
                                     frmp.ProgressValue = maxProgress;
                                 }
                                 stp = stp + 1;
-                                t = t + 1;
                             }
                             else
                             {
                                 ij = ij + 1;
                                 stp = stp + 1;
-                                t = t + 1;
                             }
                         }
                         else
@@ -747,7 +697,6 @@ namespace NorvaRix
                         {
                             ij = ij + 1;
                             stp = stp + 1;
-                            t = t + 1;
                             nrep = 0;
                         }
                     }
@@ -755,20 +704,17 @@ namespace NorvaRix
                     {
                         ij = ij + 1;
                         stp = stp + 1;
-                        t = t + 1;
                     }
                 }
                 else
                 {
                     ij = ij + 1;
                     stp = stp + 1;
-                    t = t + 1;
                 }
             }
 
 
             // Считывание состояния ИТ
-            ReplyData = "";
             ij = 0;
             nrep = 0;
 
@@ -777,11 +723,7 @@ namespace NorvaRix
             // lines up with row ij.
             while (ij < CONF_IT_STATE.GetLength(0) && EnReadFromDevice)
             {
-                ReplyData = "xx";
-
                 byte[] ibuf = FormationCommandRead(index, CONF_IT_STATE[ij, 3], CONF_IT_STATE[ij, 4], CONF_IT_STATE[ij, 5], LENBUF);
-                string ss1 = "";
-                ss1 = Encoding.ASCII.GetString(ibuf);
 
                 ReplyData = ReadFlow(ibuf, CONF_IT_STATE[ij, 6]);
 
@@ -789,8 +731,6 @@ namespace NorvaRix
 
                 if (ReplyData != "")
                 {
-                    count = count + 1;
-
                     string clss = CONF_IT_STATE[ij, 6];
                     switch (clss)
                     {
@@ -812,7 +752,6 @@ namespace NorvaRix
                         frmp.ProgressValue = maxProgress;
                     }
                     stp = stp + 1;
-                    t = t + 1;
                 }
                 else
                 {
@@ -823,27 +762,21 @@ namespace NorvaRix
                 {
                     ij = ij + 1;
                     stp = stp + 1;
-                    t = t + 1;
                     nrep = 0;
                 }
             }
 
             // Считывание Идентификаторов  ИТ
-            ReplyData = "";
             ij = 0;
             nrep = 0;
 
             while (ij < CONF_IT_IDENTIFICAT.GetLength(0) && EnReadFromDevice)
             {
-                ReplyData = "xx";
-
                 // Only IT entries whose state from the previous stage is not "00" get their
                 // identifier read. Row ij here must match row ij of CONF_IT_STATE.
                 if (IT_STATE[ij] != "00")
                 {
                     byte[] ibuf = FormationCommandRead(index, CONF_IT_IDENTIFICAT[ij, 3], CONF_IT_IDENTIFICAT[ij, 4], CONF_IT_IDENTIFICAT[ij, 5], LENBUF);
-                    string ss1 = "";
-                    ss1 = Encoding.ASCII.GetString(ibuf);
 
                     ReplyData = ReadFlow(ibuf, CONF_IT_IDENTIFICAT[ij, 6]);
 
@@ -851,8 +784,6 @@ namespace NorvaRix
 
                     if (ReplyData != "")
                     {
-                        count = count + 1;
-
                         string clss = CONF_IT_IDENTIFICAT[ij, 6];
                         switch (clss)
                         {
@@ -874,7 +805,6 @@ namespace NorvaRix
                             frmp.ProgressValue = maxProgress;
                         }
                         stp = stp + 1;
-                        t = t + 1;
                     }
                     else
                     {
@@ -885,7 +815,6 @@ namespace NorvaRix
                     {
                         ij = ij + 1;
                         stp = stp + 1;
-                        t = t + 1;
                         nrep = 0;
                     }
                 }
@@ -893,7 +822,6 @@ namespace NorvaRix
                 {
                     ij = ij + 1;
                     stp = stp + 1;
-                    t = t + 1;
                 }
             }
 
@@ -932,10 +860,8 @@ namespace NorvaRix
                     // nn numbers rows across all three sections, so fire and IT rows continue
                     // after the detector rows.
                     nn++;
-                    // k / 127 is already integer division, so Math.Floor changes nothing. Example:
-                    // slot 132 gives zone 2, written "02".
-                    double group = k / 127;
-                    datagroup = Convert.ToInt16(Math.Floor(group)) + 1;
+                    // Example: slot 132 gives zone 2, written "02".
+                    datagroup = k / 127 + 1;
                     string ndevice = index.ToString("D2");
                     string nzone = datagroup.ToString("D2");
                     string adr = APIPRESENT[k];
@@ -952,8 +878,7 @@ namespace NorvaRix
                 {
                     nn++;
                     // Fire entries use 40 slots per zone, so slot 115 gives zone 3.
-                    double group = k / 40;
-                    datagroup = Convert.ToInt16(Math.Floor(group)) + 1;
+                    datagroup = k / 40 + 1;
                     string ndevice = index.ToString("D2");
                     string nzone = datagroup.ToString("D2");
                     string adr = BVVPRESENT[k];
@@ -1034,8 +959,6 @@ namespace NorvaRix
 
                 label_ConfigurationInfo.Text = "Конфигурация прибора " + devicename + " загружена успешно";
                 label_ConfigurationInfo.BackColor = Color.Lime;
-                // сформируем временный массив
-                string[] MyTemp = ListTmp.ToArray(typeof(string)) as string[];
 
                 // The file is written only when at least one row was found. It is named after
                 // ObjectNumber, which changes only on a four-character entry.
@@ -1061,9 +984,6 @@ namespace NorvaRix
         /// </summary>
         private string EncodingIdentificator(string ident)
         {
-            string stmp = "";
-
-            int l = ident.Length;
             Byte[] bytes = new byte[30];
             int i = 0;
             int j = 0;
@@ -1101,9 +1021,7 @@ namespace NorvaRix
 
             }
 
-            stmp = Encoding.GetEncoding(1251).GetString(bytes);
-
-            return stmp;
+            return Encoding.GetEncoding(1251).GetString(bytes);
         }
 
         /// <summary>
@@ -1123,7 +1041,6 @@ namespace NorvaRix
                 // for ts[3] to exist.
                 string[] ts = tmp.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
-                string c1 = ts[0];
                 string c2 = ts[1];
                 string c3 = ts[2];
 
@@ -1131,7 +1048,7 @@ namespace NorvaRix
                 {
                     if (group == c2)
                     {
-                        ans = ts[3].Trim().ToString();
+                        ans = ts[3].Trim();
                         isfn = true;
                     }
                 }
@@ -1139,7 +1056,7 @@ namespace NorvaRix
                 {
                     if (group == c2 & zone == c3)
                     {
-                        ans = ts[3].Trim().ToString();
+                        ans = ts[3].Trim();
                         isfn = true;
                     }
                 }
@@ -1282,9 +1199,8 @@ namespace NorvaRix
                     }
 
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string mes = ex.Message.ToString();
                     MessageBox.Show("Порт " + serialPort1.PortName + " не доступен!!!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return result;
                 }
@@ -1309,9 +1225,8 @@ namespace NorvaRix
                     }
 
                 }
-                catch (Exception ex)
+                catch
                 {
-                    string mes = ex.Message.ToString();
                     MessageBox.Show("Порт " + serialPort1.PortName + " не доступен!!!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     result = false;
                     return result;
@@ -1322,34 +1237,12 @@ namespace NorvaRix
 
         private void comboBox_BaundRate_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string selectStr;
-
-            try
-            {
-                selectStr = comboBox_BaundRate.AutoCompleteCustomSource[comboBox_BaundRate.SelectedIndex].ToString();
-            }
-            catch
-            {
-
-            }
-
             // The selected item must convert to a number for Convert.ToInt32.
             serialPort1.BaudRate = Convert.ToInt32(comboBox_BaundRate.SelectedItem);
         }
 
         private void comboBox_Port_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string selectStr;
-
-            try
-            {
-                selectStr = Convert.ToString(comboBox_Port.Items[comboBox_Port.SelectedIndex]);
-            }
-            catch
-            {
-
-            }
-
             // SerialPort does not allow PortName to change while the port is open. This throws if
             // nothing is selected.
             serialPort1.PortName = comboBox_Port.SelectedItem.ToString();
@@ -1526,9 +1419,7 @@ namespace NorvaRix
             if (File.Exists(fn))
                 File.Delete(fn);
 
-            // выделим имя файла
             string[] parts = fn.Split('\\', '.');
-            string nameFile = parts[parts.Length - 2];
 
             // The path is split on both '\' and '.', and all pieces but the last are joined back
             // with '\', so the path must have no dot except the one before the extension. Example:

@@ -41,7 +41,7 @@ namespace NorvaRix
                 {
                     ListCodeElverel8.Clear();
                     System.IO.StreamReader myFile = new System.IO.StreamReader(fn, System.Text.Encoding.GetEncoding(1251));
-                    string myString = ""; int n = 0;
+                    string myString = "";
                     ClearTableCode();
                     while (myString != null && myString != "#end configuration" )
                     {
@@ -59,7 +59,6 @@ namespace NorvaRix
                             // with '#' are kept.
                             if (split.Length == 7 && sub != "#")
                             {
-                                n++;
                                 ListCodeElverel8.Add(split[0] + "|" + split[1] + "|" + split[2] + "|" + split[3] + "|" +
                                 split[4] + "|" + split[5] + "|" + split[6]);
                             }
@@ -92,7 +91,7 @@ namespace NorvaRix
                             // file.
                             nb = System.Convert.ToInt32(split1[3]);
                         }
-                        catch (Exception mes)
+                        catch
                         {
                             nb = -1;
                         }
@@ -115,16 +114,12 @@ namespace NorvaRix
             // Every read phase runs only while EnReadFromDevice is true; clearing it stops all
             // remaining requests.
             EnReadFromDevice = true;
-            int danniye = 0; string s1 = "Stop monitoring!!!", s2 = "MONITORING ON", s3 = "", s4 = "";
-            s1 = "Leave from a mode of designing!!!"; s2 = "BUILDER";
-            bool resultInit = true;
-            resultInit = OpenSerialPort();
-            s3 = "Port"; s4 = "Is not accessible!!!";
+            bool resultInit = OpenSerialPort();
 
             if (resultInit == false)
             {
-                System.Windows.Forms.MessageBox.Show(FindDictionaryString(s3, il) + " " +
-                    serialPort1.PortName + " " + FindDictionaryString(s4, il), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show(FindDictionaryString("Port", il) + " " +
+                    serialPort1.PortName + " " + FindDictionaryString("Is not accessible!!!", il), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
             // выясним количество опрашиваемых шлейфов , или нет
@@ -191,13 +186,8 @@ namespace NorvaRix
             //запрашиваем состояния шлейфов 
             string ReadingAnsver = "";
             int count = 0, loopidx = 0;
-            danniye += loopidx;
-            ReadingAnsver = "";
-            loopidx = 0;
-            count = 0;
             while (loopidx < CONFIGLOOP832.GetLength(0) && EnReadFromDevice)
             {
-                ReadingAnsver = "xx";
                 byte[] buffMessege = FormationCommandRead832(taddr, CONFIGLOOP832[loopidx, 3],
                 CONFIGLOOP832[loopidx, 4], CONFIGLOOP832[loopidx, 5], LENBUF);
                 ReadingAnsver = ReadFlow(buffMessege, CONFIGLOOP832[loopidx, 6]);
@@ -243,8 +233,6 @@ namespace NorvaRix
                     EnReadFromDevice = false;
                 }
             }//ШЛЕЙФЫ
-            danniye += loopidx;
-            ReadingAnsver = "";
             count = 0;
             loopidx = 0;
             // The remaining phases give up on an item after three silent tries instead of five.
@@ -252,7 +240,6 @@ namespace NorvaRix
             //OUT
             while (loopidx < CONFIGOUT832.GetLength(0) && EnReadFromDevice)
             {
-                ReadingAnsver = "xx";
                 byte[] buffMessege = FormationCommandRead832(taddr, CONFIGOUT832[loopidx, 3],
                 CONFIGOUT832[loopidx, 4], CONFIGOUT832[loopidx, 5], LENBUF);
                 ReadingAnsver = ReadFlow(buffMessege, CONFIGOUT832[loopidx, 6]);
@@ -288,14 +275,11 @@ namespace NorvaRix
                     count = 0;
                 }
             }//OUT 
-            danniye += loopidx;
             //запрашиваем состояния кнопок
-            ReadingAnsver = "";
             loopidx = 0;
             count = 0;
             while (loopidx < CONFIGBKN832.GetLength(0) && EnReadFromDevice)
             {
-                ReadingAnsver = "xx";
                 byte[] buffMessege = FormationCommandRead832(taddr, CONFIGBKN832[loopidx, 3],
                 CONFIGBKN832[loopidx, 4], CONFIGBKN832[loopidx, 5], LENBUF);
                 ReadingAnsver = ReadFlow(buffMessege, CONFIGBKN832[loopidx, 6]);
@@ -331,9 +315,7 @@ namespace NorvaRix
                     count = 0;
                 }
             }//BKN
-            danniye += loopidx;
             //запрашиваем идентификаторы
-            ReadingAnsver = "";
             loopidx = 0;
             count = 0;
             // The bound is BKNSTATE.Length, and the same index selects CONFIGIBKN832 rows, so that
@@ -343,7 +325,6 @@ namespace NorvaRix
                 // A button state of "00" is passed over with no request and no progress step.
                 if (BKNSTATE[loopidx] != "00")
                 {
-                    ReadingAnsver = "xx";
                     byte[] buffMessege = FormationCommandRead832(taddr, CONFIGIBKN832[loopidx, 3],
                     CONFIGIBKN832[loopidx, 4], CONFIGIBKN832[loopidx, 5], LENBUF);
                     ReadingAnsver = ReadFlow(buffMessege, CONFIGIBKN832[loopidx, 6]);
@@ -406,9 +387,7 @@ namespace NorvaRix
                     loopidx++;
                 }
             }//BKN Identific
-            danniye += loopidx;
             //запрашиваем идентификаторы извещателей ШЛЕЙФЫ
-            ReadingAnsver = "";
             loopidx = 0;
             count = 0;
             int l = 0, el = 0;
@@ -419,7 +398,6 @@ namespace NorvaRix
                 // "00" skips the whole loop by jumping to the next multiple of 8.
                 if (LOOPSTATE[l] != "00")
                 {
-                    ReadingAnsver = "xx";
                     byte[] buffMessege = FormationCommandRead832(taddr, CONFIGILOOP832[loopidx, 3],
                     CONFIGILOOP832[loopidx, 4], CONFIGILOOP832[loopidx, 5], LENBUF);
                     ReadingAnsver = ReadFlow(buffMessege, CONFIGILOOP832[loopidx, 6]);
@@ -475,9 +453,7 @@ namespace NorvaRix
                     el = 0;
                 }
             }//LOOP Identific
-            danniye += loopidx;
             //запрашиваем идентификаторы извещателей ВЫХОДЫ
-            ReadingAnsver = "";
             loopidx = 0;
             count = 0;
             l = 0; el = 0;
@@ -485,7 +461,6 @@ namespace NorvaRix
             {
                 if (OUTSTATE[l] != "00")
                 {
-                    ReadingAnsver = "xx";
                     byte[] buffMessege = FormationCommandRead832(taddr, CONFIGIOUT832[loopidx, 3],
                     CONFIGIOUT832[loopidx, 4], CONFIGIOUT832[loopidx, 5], LENBUF);
                     ReadingAnsver = ReadFlow(buffMessege, CONFIGIOUT832[loopidx, 6]);
@@ -514,7 +489,7 @@ namespace NorvaRix
                         {
                             DPForm.ProgressValue = maxProgress;
                         }
-                        counter1++; nb++;
+                        counter1++;
                     }
                     else
                     {
@@ -559,11 +534,11 @@ namespace NorvaRix
             for (int i = 0; i < LOOPIDENTIFICAT.Length; i++)
             {
                 // An empty string marks an unused slot. Every slot must hold a string, because a
-                // null would pass this check and throw on ToString.
+                // null would pass this check and throw on Split.
                 if (LOOPIDENTIFICAT[i] != "")
                 {
                     ipos += 1;
-                    string tmp = LOOPIDENTIFICAT[i].ToString();
+                    string tmp = LOOPIDENTIFICAT[i];
                     string[] split = tmp.Split(new Char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                     nshl = 0;
                     // A number that does not parse is shown as 0, e.g. zone "00".
@@ -591,7 +566,7 @@ namespace NorvaRix
                 if (BKNIDENTIFICAT[i] != "")
                 {
                     ipos += 1;
-                    string tmp = BKNIDENTIFICAT[i].ToString();
+                    string tmp = BKNIDENTIFICAT[i];
                     string[] split = tmp.Split(new Char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                     nshl = 0;
                     try
@@ -619,7 +594,7 @@ namespace NorvaRix
                 if (OUTIDENTIFICAT[i] != "")
                 {
                     ipos += 1;
-                    string tmp = OUTIDENTIFICAT[i].ToString();
+                    string tmp = OUTIDENTIFICAT[i];
                     string[] split = tmp.Split(new Char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                     nshl = 0;
                     try
@@ -664,7 +639,6 @@ namespace NorvaRix
 
                 label_ConfigurationInfo.Text = "Конфигурация прибора " + prib + " загружена успешно";
                 label_ConfigurationInfo.BackColor = Color.Lime;
-                string[] tmparray = ListTmp.ToArray(typeof(string)) as string[];
                 // The list is written to pathConfDevice as ObjectNumber plus ".txt".
                 string fnout = pathConfDevice + "\\" + ObjectNumber + ".txt";
                 WriteTextFile(fnout, arrayConfig);
@@ -709,12 +683,9 @@ namespace NorvaRix
             }
 
             //для работы в кодировке win-1251
-            string str = "";
-
             // Code page 1251 maps one byte to one character, so the result is always 20 characters
             // long; unused trailing slots come out as NUL characters.
-            str = System.Text.Encoding.GetEncoding(1251).GetString(bytes);
-            return str;
+            return System.Text.Encoding.GetEncoding(1251).GetString(bytes);
         }
         //--------------------------------------------------------------
         private void ReadCodeElverel832(String fn)
@@ -727,7 +698,7 @@ namespace NorvaRix
                 {
                     ListCodeElverel832.Clear();
                     System.IO.StreamReader myFile = new System.IO.StreamReader(fn, System.Text.Encoding.GetEncoding(1251));
-                    string myString = ""; int n = 0;
+                    string myString = "";
                     ClearTableCode();
                     while (myString != null && myString != "#end configuration")
                     {
@@ -740,7 +711,6 @@ namespace NorvaRix
                             string sub = tmp.Length > 0 ? tmp.Substring(0, 1) : "";
                             if (split.Length == 7 && sub != "#")
                             {
-                                n++;
                                 ListCodeElverel832.Add(split[0] + "|" + split[1] + "|" + split[2] + "|" + split[3] + "|" +
                                 split[4] + "|" + split[5] + "|" + split[6]);
                             }
@@ -767,7 +737,7 @@ namespace NorvaRix
                             // group file.
                             nb = System.Convert.ToInt32(split1[3]);
                         }
-                        catch (Exception mes)
+                        catch
                         {
                             nb = -1;
                         }

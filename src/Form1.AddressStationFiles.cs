@@ -39,7 +39,6 @@ namespace NorvaRix {
 				ListCodeCV1500.Clear();
 				StreamReader sr;
 				string txt_buf="";
-				int i = 0;
 				// Code page 1251 is Windows Cyrillic; tables in other encodings will show garbled
 				// names.
 				sr = new StreamReader(fn, System.Text.Encoding.GetEncoding(1251));
@@ -60,7 +59,6 @@ namespace NorvaRix {
 						// with '#'.
 						if ((buf.Length == 7) && (first != "#"))
 						{
-							i = i + 1;
 							// The row is rebuilt from the seven non-empty parts with untrimmed
 							// fields. This gives the second split exactly seven entries, and
 							// trimming happens there.
@@ -254,7 +252,6 @@ namespace NorvaRix {
 				ListCodeElverelAddress.Clear();
 				StreamReader sr;
 				string txt_buf = "";
-				int i = 0;
 				sr = new StreamReader(fn, System.Text.Encoding.GetEncoding(1251));
 				ClearTableCode();
 				while (txt_buf != null && txt_buf != "#end configuration")
@@ -268,7 +265,6 @@ namespace NorvaRix {
 						string first = test.Length > 0 ? test.Substring(0, 1) : "";
 						if ((buf.Length == 7) && (first != "#"))
 						{
-							i = i + 1;
 							ListCodeElverelAddress.Add(buf[0] + '|' + buf[1] + '|' + buf[2] + '|' + buf[3] + '|' + buf[4] + '|' + buf[5] + '|' + buf[6]);
 						}
 						txt_buf = buf[0].Trim().ToLower();

@@ -224,17 +224,14 @@ while (sLine != null && sLine!="#end configuration")
 {
 sLine = objReader.ReadLine();
 if (sLine == null || sLine == "") continue;
-string st = sLine.Substring(0,1);
-if (st!="#"){st="";}
-st = sLine.Substring(sLine.Length-1,1);
+string st = sLine.Substring(sLine.Length-1,1);
 // Only lines ending in ';' are parsed. The ';' is cut off before splitting on commas, so
 // "BKN,...,TS,a,b;" gives ten fields.
 if (st==";")
 {
 sLine = sLine.Substring(0,sLine.Length-1);
 string[] stroka = sLine.Split(',');
-int len = stroka.Length;
-if (len==10)
+if (stroka.Length==10)
 {
 string code = stroka[0].Trim().ToUpper();
 if (code==kindLOOP)
@@ -469,7 +466,7 @@ if (ArrayTxt[i]!="")
 {
 // NN counts only non-empty lines, so the first grid column numbers displayed rows without gaps.
 NN++;
-string[] stroka = ArrayTxt[i].ToString().Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
+string[] stroka = ArrayTxt[i].Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
 zone = 0;
 try
 {
@@ -516,7 +513,6 @@ if (radioButton9.Checked==true){str1="Варта-1/2";}
 if (radioButton10.Checked==true){str1="Варта-1/816";}
 label_ConfigurationInfo.Text = "Конфигурация прибора " + str1 + " загружена успешно";
 label_ConfigurationInfo.BackColor = Color.Lime;
-string[] buffer = ListTmp.ToArray(typeof(string)) as string[];
 string path = pathConfDevice + "\\" + ObjectNumber + ".txt";
 WriteTextFile(path,arrayConfig);
 }
@@ -534,7 +530,6 @@ if ((fn!=null)&&(fn!="")&& (File.Exists(fn)==true))
 ListCodeElverel2.Clear();
 StreamReader objReader = new StreamReader(fn, System.Text.Encoding.GetEncoding(1251));
 string sLine = "";
-int NN = 0;
 ClearTableCode();
 while (sLine != null && sLine!="#end configuration")
 {
@@ -547,7 +542,6 @@ string tmp=stroka[0].Trim();
 string st=tmp.Length>0 ? tmp.Substring(0,1) : "";
 if ((stroka.Length==7)&&(st!="#"))
 {
-NN++;
 // Only lines with seven '|' fields whose first field does not start with '#' are kept. The fields
 // are re-joined with '|', so FillingTableCode splits them again the same way.
 ListCodeElverel2.Add(stroka[0]+"|"+stroka[1]+"|"+stroka[2]+"|"+stroka[3]+"|"+stroka[4]+"|"+stroka[5]+"|"+stroka[6]);
@@ -607,7 +601,7 @@ for (int i=0;i<ArrayTxt.Length;i++)
 if (ArrayTxt[i]!="")
 {
 NN++;
-string[] stroka = ArrayTxt[i].ToString().Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
+string[] stroka = ArrayTxt[i].Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
 zone = 0;
 try
 {
@@ -648,7 +642,6 @@ if (radioButton9.Checked==true){str1="Варта-1/2";}
 if (radioButton10.Checked==true){str1="Варта-1/816";}
 label_ConfigurationInfo.Text = "Конфигурация прибора " + str1 + " загружена успешно";
 label_ConfigurationInfo.BackColor = Color.Lime;
-string[] buffer = ListTmp.ToArray(typeof(string)) as string[];
 string path = pathConfDevice + "\\" + ObjectNumber + ".txt";
 WriteTextFile(path,arrayConfig);
 }
@@ -666,7 +659,6 @@ if ((fn!=null)&&(fn!="")&& (File.Exists(fn)==true))
 ListCodeElverel4.Clear();
 StreamReader objReader = new StreamReader(fn, System.Text.Encoding.GetEncoding(1251));
 string sLine = "";
-int NN = 0;
 ClearTableCode();
 while (sLine != null && sLine!="#end configuration")
 {
@@ -679,7 +671,6 @@ string tmp=stroka[0].Trim();
 string st=tmp.Length>0 ? tmp.Substring(0,1) : "";
 if ((stroka.Length==7)&&(st!="#"))
 {
-NN++;
 ListCodeElverel4.Add(stroka[0]+"|"+stroka[1]+"|"+stroka[2]+"|"+stroka[3]+"|"+stroka[4]+"|"+stroka[5]+"|"+stroka[6]);
 }
 sLine = stroka[0].Trim().ToLower();
@@ -734,7 +725,7 @@ for (int i=0;i<ArrayTxt.Length;i++)
 if (ArrayTxt[i]!="")
 {
 NN++;
-string[] stroka = ArrayTxt[i].ToString().Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
+string[] stroka = ArrayTxt[i].Split(new char[1]{'|'},StringSplitOptions.RemoveEmptyEntries);
 zone = 0;
 try
 {
@@ -775,7 +766,6 @@ if (radioButton9.Checked==true){str1="Варта-1/2";}
 if (radioButton10.Checked==true){str1="Варта-1/816";}
 label_ConfigurationInfo.Text = "Конфигурация прибора " + str1 + " загружена успешно";
 label_ConfigurationInfo.BackColor = Color.Lime;
-string[] buffer = ListTmp.ToArray(typeof(string)) as string[];
 string path = pathConfDevice + "\\" + ObjectNumber + ".txt";
 WriteTextFile(path,arrayConfig);
 }

@@ -202,7 +202,7 @@ namespace NorvaRix
                                             // its panel, so panel 2 fills rows 127 to 253. Field 5
                                             // is rewritten to the device number in hex (1 becomes
                                             // "1", 127 becomes "7F") before the fields are copied.
-                                            int i_det = (ik - 1) * 127 + j;
+                                            int i_det = (ik - 1) * ikmax + j;
                                             split_line[5] = (j + 1).ToString("X");
 
                                             // Fields 1 to 7 go to columns 0 to 6, and fields 8 and
@@ -223,7 +223,7 @@ namespace NorvaRix
                                         {
 
                                             // 40 rows per panel, so panel 3 fills rows 80 to 119.
-                                            int i_bvv = (ik - 1) * 40 + j;
+                                            int i_bvv = (ik - 1) * ikmax + j;
                                             split_line[5] = (j + 1).ToString("X");
 
                                             for (i = 1; i < (split_line.Length - 2); i++)
@@ -240,7 +240,7 @@ namespace NorvaRix
                                         for (int j = 0; j < ikmax; j++)
                                         {
 
-                                            int i_bvv = (ik - 1) * 40 + j;
+                                            int i_bvv = (ik - 1) * ikmax + j;
                                             split_line[5] = (j + 1).ToString("X");
 
                                             for (i = 1; i < (split_line.Length - 2); i++)
